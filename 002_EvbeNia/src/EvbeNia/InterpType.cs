@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace EvbeNia
+{
+	/// <summary>
+	/// Lerp is 0, so it is the default interpolation.
+	/// </summary>
+	public enum InterpType
+	{
+		Lerp,
+		Sinerp,
+		Coserp,
+		Hermitite
+	}
+}

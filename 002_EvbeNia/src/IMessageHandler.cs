@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives named message events as plain strings.
+/// </summary>
+public interface IMessageHandler
+{
+	void DoMessageEvent(string message);
+}

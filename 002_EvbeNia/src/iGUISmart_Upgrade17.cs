@@ -1,0 +1,52 @@
+using UnityEngine;
+using iGUI;
+
+/// <summary>
+/// Upgrade panel variant that exposes its latest instance through a static accessor.
+/// </summary>
+public class iGUISmart_Upgrade17 : MonoBehaviour {
+
+	[HideInInspector]
+	public iGUIContainer container7;
+	[HideInInspector]
+	public iGUIContainer container6;
+	[HideInInspector]
+	public iGUIButtonMenuGold47 buttonMenuGold471;
+	[HideInInspector]
+	public iGUILabel label1;
+	[HideInInspector]
+	public iGUIContainer container3;
+	[HideInInspector]
+	public iGUIContainer container1;
+	[HideInInspector]
+	public iGUIContainer container5;
+	[HideInInspector]
+	public iGUIContainer container4;
+	[HideInInspector]
+	public iGUIImage image2;
+	[HideInInspector]
+	public iGUIProgressBar progressBar2;
+	[HideInInspector]
+	public iGUIContainer container2;
+	[HideInInspector]
+	public iGUILabel label4;
+	[HideInInspector]
+	public iGUILabel label3;
+
+
+	static iGUISmart_Upgrade17 instance;
+
+	/// <summary>
+	/// Each new copy replaces the stored one, which still points at the component after destroy.
+	/// </summary>
+	void Awake () {
+		instance = this;
+	}
+
+	/// <summary>
+	/// Returns null before any Awake has run.
+	/// </summary>
+	public static iGUISmart_Upgrade17 getInstance(){
+		return instance;
+	}
+}
