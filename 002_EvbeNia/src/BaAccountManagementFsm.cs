@@ -56,6 +56,7 @@ public class BaAccountManagementFsm : EvbeNia.FsmManagement.LgFsm {
 	
     public override void Start() {
        base.Start();
+       SwapState(stackMobStartState);
     }
 
 	public override void Stop(){

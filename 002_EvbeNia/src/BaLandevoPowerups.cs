@@ -31,6 +31,7 @@ public class BaLandevoPowerups : BaW3Instance
 	}
 
 	public void LoadLocalTree() {
+		LoadLocalTree("BaLandevoPowerups", "{\"Id\":85,\"DisplayName\":\"Powerups\",\"Items\":[{\"Id\":560,\"DisplayName\":\"Archer1\",\"Attributes\":[{\"Currencies\":[{\"Id\":11,\"Value\":50,\"AlternateId\":\"Gold\"}]},{\"Name\":\"ShortDescription\",\"Value\":\"Archer\"}],\"Description\":\"Shoots at the horde from his tower.\"},{\"Id\":561,\"DisplayName\":\"Blacksmith1\",\"Attributes\":[{\"Currencies\":[{\"Id\":11,\"Value\":75,\"AlternateId\":\"Gold\"}]},{\"Name\":\"ShortDescription\",\"Value\":\"Blacksmith\"}],\"Description\":\"Mends the castle walls between waves.\"},{\"Id\":562,\"DisplayName\":\"Bowyer1\",\"Attributes\":[{\"Currencies\":[{\"Id\":11,\"Value\":100,\"AlternateId\":\"Gold\"}]},{\"Name\":\"ShortDescription\",\"Value\":\"Bowyer\"}],\"Description\":\"Restrings your bows so they recharge faster.\"},{\"Id\":563,\"DisplayName\":\"Fletcher1\",\"Attributes\":[{\"Currencies\":[{\"Id\":11,\"Value\":100,\"AlternateId\":\"Gold\"}]},{\"Name\":\"ShortDescription\",\"Value\":\"Fletcher\"}],\"Description\":\"Keeps your quivers full of special arrows.\"}]}");
 	}
 
 	/**	Editor mode functions ------------------------------------------------------------------------*/

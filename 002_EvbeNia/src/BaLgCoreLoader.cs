@@ -46,7 +46,7 @@ public class BaLgCoreLoader : MonoBehaviour
         lgep.GameVersion = "1.3.5";
         // Only the base; the portal name, game version and ".php" are added below. For Google and
         // version 1.3.5 the tail becomes "ServerMessageGoogleV1.3.5.php".
-        lgep.ServerMessageURL = "http://snips.examplestudio.example/Besieged/";
+        lgep.ServerMessageURL = EvbeNiaParams.Setting("EVBENIA_SERVER_MESSAGE_URL", "http://snips.examplestudio.example/Besieged/");
 
         //Build server message url
         string OSName = string.Empty;

@@ -19,7 +19,11 @@ public class BaPopupDialogueFsm : LgPersistentFsm {
 		OkHit = 0,
 		CancelHit,
 		NoResponse,
+		Confirm = OkHit,
+		OK = OkHit,
 	};
+
+	public static class PopupResult { public const PopupReturnValue OK = PopupReturnValue.OkHit; }
 
 	const string popupGameObjectName = "iGUIPopupPrefab(Clone)";
 	

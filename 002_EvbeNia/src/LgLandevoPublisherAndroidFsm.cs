@@ -5,7 +5,6 @@ using EvbeNia;
 using EvbeNia.FsmManagement;
 using EvbeNia.LGJSON;
 using EvbeNia.Networking;
-using LgCore;
 
 /// <summary>
 /// Android offer-wall handler: waits for Init, then moves to the ready state and forwards calls to

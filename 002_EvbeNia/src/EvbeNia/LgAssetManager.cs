@@ -124,8 +124,7 @@ namespace EvbeNia
 			// A name that is already present keeps its first entry.
 			if (Materials.ContainsKey(name) == true)
 			{
-				mat = Materials[name];
-                if (mat != null) 
+                if (Materials[name] == mat) 
 				{
 				// do nothing, we've already added that exact material
 				}
@@ -134,7 +133,7 @@ namespace EvbeNia
 					// user wants to add an ambiguous. if its not already there, add it.
 					if (AmbiguousMaterials.ContainsKey(name) == false)
 					{
-						AmbiguousMaterials.Add(name, mat);
+						AmbiguousMaterials.Add(name, false);
 					}
 				}
 			}
@@ -155,8 +154,7 @@ namespace EvbeNia
 			string name = tex.name;
 			if (Textures.ContainsKey(name) == true)
 			{
-				tex = Textures[name];
-				if (tex != null)
+				if (Textures[name] == tex)
 				{
 					// do nothing, we've already added that exact texture
 				}
@@ -164,7 +162,7 @@ namespace EvbeNia
 				{// user wants to add an ambiguous.
 					if (AmbiguousTextures.ContainsKey(name) == false)
 					{
-						AmbiguousTextures.Add(name, tex);
+						AmbiguousTextures.Add(name, false);
 					}
 				}
 			}

@@ -236,7 +236,7 @@ namespace EvbeNia.ExternalIntegration {
 		*/
 		
 		public LgLANDEVO() {
-			host = "https://gp.api.landevo.com/PublicServices/GamesPlatformApiRestV1.svc/";
+			host = EvbeNiaParams.Setting("EVBENIA_LANDEVO_API_URL", "https://gp.api.landevo.com/PublicServices/GamesPlatformApiRestV1.svc/");
 			appId = 0; // default init for appId
 			pubId = 0; // default init for publisherId
 			
@@ -255,7 +255,7 @@ namespace EvbeNia.ExternalIntegration {
 		}
 		
 		public LgLANDEVO(int appID, int publisherID) {
-			host = "https://gp.api.landevo.com/PublicServices/GamesPlatformApiRestV1.svc/";
+			host = EvbeNiaParams.Setting("EVBENIA_LANDEVO_API_URL", "https://gp.api.landevo.com/PublicServices/GamesPlatformApiRestV1.svc/");
 			appId = appID;
 			pubId = publisherID;
 			

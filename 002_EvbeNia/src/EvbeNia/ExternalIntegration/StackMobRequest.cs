@@ -56,9 +56,9 @@ namespace EvbeNia.ExternalIntegration
 			publicKey = string.Empty;
 			secretKey = string.Empty;
 			appName = appname;
-			// The host is built as the subdomain plus a fixed suffix, and the uri as "/api/0/"
+			// The host is the StackMob address with the subdomain filled in, and the uri "/api/0/"
 			// plus the app name; both must be set before any call.
-			host = subDomain + ".mob1.stackmob.com";
+			host = string.Format(EvbeNiaParams.Setting("EVBENIA_STACKMOB_URL", "https://{0}.mob1.stackmob.com"), subDomain);
 			uri = "/api/0/" + appname+"/";
 
 		}
@@ -142,7 +142,7 @@ namespace EvbeNia.ExternalIntegration
 
 		public void SetSubDomain(string subDomain)
 		{
-			host = subDomain+".mob1.stackmob.com";
+			host = string.Format(EvbeNiaParams.Setting("EVBENIA_STACKMOB_URL", "https://{0}.mob1.stackmob.com"), subDomain);
 		}
 
 		public void SetAppName(string appname)
@@ -169,7 +169,7 @@ namespace EvbeNia.ExternalIntegration
 			// Strips all whitespace, so "john smith" is requested as "johnsmith".
 			user = Regex.Replace(user, @"([\s]+)", string.Empty);
 
-			string desturi = "https://"+host+uri+className+"/"+user;
+			string desturi = host+uri+className+"/"+user;
 
 			Dictionary<string,object> extra = new Dictionary<string,object>();
 
@@ -205,7 +205,7 @@ namespace EvbeNia.ExternalIntegration
 			extra.Add("password",password);
 
 
-			LgWebRequest request = new LgWebRequest("https://"+host+uri+className,LgHttpMethods.POST,extra);
+			LgWebRequest request = new LgWebRequest(host+uri+className,LgHttpMethods.POST,extra);
 
 			id = LgWebManager.SendOAuthRequest(request,secretKey,publicKey);
 			LgWebManager.finishedResponse += FinishedResponse;
@@ -238,7 +238,7 @@ namespace EvbeNia.ExternalIntegration
 				custHeaders.Add("Cookie", userSession[0]+"="+userSession[1]+";");
 			}
 			
-			LgWebRequest request = new LgWebRequest("https://"+host+uri+classname+"/"+user,LgHttpMethods.PUT,keyValues);
+			LgWebRequest request = new LgWebRequest(host+uri+classname+"/"+user,LgHttpMethods.PUT,keyValues);
 
 			id = LgWebManager.SendOAuthRequest(request,secretKey,publicKey,custHeaders);
 			LgWebManager.finishedResponse += FinishedResponse;
@@ -267,7 +267,7 @@ namespace EvbeNia.ExternalIntegration
 				custHeaders.Add("Cookie", userSession[0]+"="+userSession[1]+";");
 			}
 
-			LgWebRequest request = new LgWebRequest("https://"+host+uri+className,LgHttpMethods.PUT,keyValues);
+			LgWebRequest request = new LgWebRequest(host+uri+className,LgHttpMethods.PUT,keyValues);
 
 			id = LgWebManager.SendOAuthRequest(request,secretKey,publicKey,custHeaders);
 			LgWebManager.finishedResponse += FinishedResponse;
@@ -282,7 +282,7 @@ namespace EvbeNia.ExternalIntegration
 
 			user = Regex.Replace(user, @"([\s]+)", string.Empty);
 			
-			LgWebRequest request = new LgWebRequest("https://"+host+uri+className+"/"+user,LgHttpMethods.DELETE,new Dictionary<string,object>());
+			LgWebRequest request = new LgWebRequest(host+uri+className+"/"+user,LgHttpMethods.DELETE,new Dictionary<string,object>());
 
 			id = LgWebManager.SendOAuthRequest(request,secretKey,publicKey);
 			LgWebManager.finishedResponse += FinishedResponse ;
@@ -297,7 +297,7 @@ namespace EvbeNia.ExternalIntegration
 			
 			object_key = Regex.Replace(object_key, @"([\s]+)", string.Empty);
 			
-			string desturi = "https://"+host+uri+classname+"/"+object_key;
+			string desturi = host+uri+classname+"/"+object_key;
 			
 			Dictionary<string,object> extra = new Dictionary<string,object>();
 			
@@ -324,7 +324,7 @@ namespace EvbeNia.ExternalIntegration
 				parameters.Add(classname+"_id",object_key);
 			}
 			
-			LgWebRequest request = new LgWebRequest("https://"+host+uri+classname,LgHttpMethods.POST,parameters);
+			LgWebRequest request = new LgWebRequest(host+uri+classname,LgHttpMethods.POST,parameters);
 			
 			id = LgWebManager.SendOAuthRequest(request,secretKey,publicKey);
 			LgWebManager.finishedResponse += FinishedResponse;
@@ -347,7 +347,7 @@ namespace EvbeNia.ExternalIntegration
 			
 			object_key = Regex.Replace(object_key, @"([\s]+)", string.Empty);
 			
-			LgWebRequest request = new LgWebRequest("https://"+host+uri+classname+"/"+object_key,LgHttpMethods.PUT,updates);
+			LgWebRequest request = new LgWebRequest(host+uri+classname+"/"+object_key,LgHttpMethods.PUT,updates);
 				
 			id = LgWebManager.SendOAuthRequest(request,secretKey,publicKey);
 			LgWebManager.finishedResponse += FinishedResponse;
@@ -362,7 +362,7 @@ namespace EvbeNia.ExternalIntegration
 
 			object_key = Regex.Replace(object_key, @"([\s]+)", string.Empty);
 			
-			LgWebRequest request = new LgWebRequest("https://"+host+uri+classname+"/"+object_key,LgHttpMethods.DELETE,new Dictionary<string,object>());
+			LgWebRequest request = new LgWebRequest(host+uri+classname+"/"+object_key,LgHttpMethods.DELETE,new Dictionary<string,object>());
 			
 			id = LgWebManager.SendOAuthRequest(request,secretKey,publicKey);
 			LgWebManager.finishedResponse += FinishedResponse;
@@ -392,7 +392,7 @@ namespace EvbeNia.ExternalIntegration
 			
 			// Credentials go in the parameters of a GET to "<class>/login"; the session cookie
 			// comes back through Set-Cookie and FinishedResponse.
-			LgWebRequest request = new LgWebRequest("https://"+host+uri+className+"/login",LgHttpMethods.GET,extra);
+			LgWebRequest request = new LgWebRequest(host+uri+className+"/login",LgHttpMethods.GET,extra);
 			
 			id = LgWebManager.SendOAuthRequest(request,secretKey,publicKey);
 			LgWebManager.finishedResponse += FinishedResponse;
@@ -413,7 +413,7 @@ namespace EvbeNia.ExternalIntegration
 			
 			// Logout sends the stored cookie, and the session itself is only cleared when the
 			// reply's Set-Cookie contains a "login" cookie name.
-			LgWebRequest request = new LgWebRequest("https://"+host+uri+className+"/logout",
+			LgWebRequest request = new LgWebRequest(host+uri+className+"/logout",
 			                                                 LgHttpMethods.GET,
 			                                                 new Dictionary<string,object>());
 			
@@ -429,7 +429,7 @@ namespace EvbeNia.ExternalIntegration
 
 			ClearResponseInfo();
 
-			string desturi = "https://"+host+uri+classname+"/facebookLogin";
+			string desturi = host+uri+classname+"/facebookLogin";
 			
 			Dictionary<string,object> extra = new Dictionary<string,object>();
 			
@@ -451,7 +451,7 @@ namespace EvbeNia.ExternalIntegration
 			
 			username = Regex.Replace(username, @"([\s]+)", string.Empty);
 			
-			string desturi = "https://"+host+uri+classname+"/createUserWithFacebook";
+			string desturi = host+uri+classname+"/createUserWithFacebook";
 			
 			Dictionary<string,object> extra = new Dictionary<string,object>();
 			
@@ -471,7 +471,7 @@ namespace EvbeNia.ExternalIntegration
 			
 			ClearResponseInfo();
 			
-			string desturi = "https://"+host+uri+classname+"/linkUserWithFacebook?";
+			string desturi = host+uri+classname+"/linkUserWithFacebook?";
 			
 			Dictionary<string,object> extra = new Dictionary<string,object>();
 			
@@ -492,7 +492,7 @@ namespace EvbeNia.ExternalIntegration
 			
 			ClearResponseInfo();
 			
-			string desturi = "https://"+host+uri+classname+"/postFacebookMessage";
+			string desturi = host+uri+classname+"/postFacebookMessage";
 			
 			Dictionary<string,object> extra = new Dictionary<string,object>();
 			
@@ -511,7 +511,7 @@ namespace EvbeNia.ExternalIntegration
 			
 			ClearResponseInfo();
 		
-			string desturi = "https://"+host+uri+classname+"/getFacebookUserInfo";
+			string desturi = host+uri+classname+"/getFacebookUserInfo";
 			
 			Dictionary<string,object> extra = new Dictionary<string,object>();
 			

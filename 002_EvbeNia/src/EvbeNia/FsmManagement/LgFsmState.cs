@@ -11,6 +11,7 @@ namespace EvbeNia.FsmManagement
 		/// The owning machine; every delta-time query and swap goes through it.
 		/// </summary>
 		protected LgFsm aw;
+		protected LgFsm parentFsm { get { return aw; } }
 		
 		public LgFsmState(LgFsm fsm) : base("tempstate") 
 		{

@@ -1,6 +1,5 @@
 #define ENABLE_ASSERTS
 
-using EvbeNia.Debug;
 using System;
 using UnityEngine;
 using iGUI;

@@ -1,0 +1,5 @@
+/// <summary>
+/// A menu button of the game's skin.
+/// </summary>
+public class iGUIButtonMenuBlue72 : EvbeNia.LgiGUICustomElement {
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// A panel of the game's skin.
+/// </summary>
+public class iGUIPanelMenuMainChromeTop : EvbeNia.LgiGUICustomContainer {
+}

@@ -1,0 +1,5 @@
+// Stands in for the billing plugins' choice of Android store.
+public enum AndroidPurchasingType
+{
+	Google
+}

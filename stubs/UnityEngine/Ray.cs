@@ -1,0 +1,15 @@
+// Stand-in for Unity's UnityEngine.Ray: a start point and a direction.
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        Vector3 origin;
+        Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            this.direction = direction;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityEngine.RuntimePlatform: the platforms the game tells apart (Unity's numbers).
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Unity's UnityEngine.Texture: an asset with no data here.
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+    }
+}
