@@ -44,7 +44,7 @@ public class BaAccountManagementFsm : EvbeNia.FsmManagement.LgFsm {
         resetLocalAfterUpload = false;
 
         smRequest = new EvbeNia.ExternalIntegration.StackMobRequest("YOUR_STACKMOB_ACCOUNT", "YOUR_STACKMOB_APP");
-        smRequest.SetKeys("YOUR_STACKMOB_PUBLIC_KEY", "YOUR_STACKMOB_PRIVATE_KEY");
+        smRequest.SetKeys("YOUR_STACKMOB_PRIVATE_KEY", "YOUR_STACKMOB_PUBLIC_KEY");
         errorMessage = "Failed inside BaAccountManagementFsm";
     }
 	

@@ -589,9 +589,8 @@ public sealed class BaDataQuests : LgBaseClass {
 		
 		for (int i = 0; i < GetObjectCount(); i++) {
 			Start(i);
-			// Progress elsewhere is a ratio where 1.0 means complete, so this test needs a value
-			// of at least 100.
-			if (!Redeemed && Progress >= 100) {
+			// Progress is a ratio where 1.0 means complete.
+			if (!Redeemed && Progress >= 1.0f) {
 				retValue = true;
 				HighlightFlag = true;
 			}

@@ -227,16 +227,15 @@ public abstract class BaEnemyFsm : LgFsm
         // Only the root gets this layer; its children keep their own.
         rootObject.layer = 9;
 
-		backgroundProcessFsm.Start();
-
 	}
 
 	public virtual void Spawn()
 	{
 		// Spawn restarts an FSM on an object that Start has already wrapped. It undoes what the
 		// dying state does on exit: renderers, the collider and the arrow subscription are all
-		// turned back on.
+		// turned back on, and the background FSM that Dying stopped runs again.
 		base.Start();
+		backgroundProcessFsm.Start();
 
 		// CurrentSpawnLane is static and shared by every enemy, so consecutive spawns of any type
 		// cycle through lanes 0, 1, 2, 0 and so on. Each enemy keeps the lane it drew.
@@ -1338,6 +1337,8 @@ public abstract class BaEnemyFsm : LgFsm
 		public override void AnimationComplete(bool bWillLoop)
 		{
                LgBaseClass.DebugLog("Callback", "LgAnimationManager");
+               // An enemy killed during the flinch keeps its swap to the dying state.
+               if ( !mainFsm.IsAlive() ) { return; }
                mainFsm.HandleStateSwap<BaEnemyFsm>(mainFsm.enemyBaseWalkingState, mainFsm); 
 		}
 		

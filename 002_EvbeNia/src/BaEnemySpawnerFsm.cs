@@ -294,6 +294,7 @@ public class BaEnemySpawnerFsm : LgFsm
                 onlyInstance.mageSkeletonPool.Push((BaMageSkeletonFsm)myFsm);
                 break;
             case BaNewEnemyType.ShieldSkeleton:
+                onlyInstance.shieldSkeletonPool.Push((BaShieldBearerSkeletonFsm)myFsm);
                 break;
             case BaNewEnemyType.VikingSkeleton:
                 onlyInstance.vikingSkeletonPool.Push((BaVikingSkeletonFsm)myFsm);

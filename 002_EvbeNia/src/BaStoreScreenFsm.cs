@@ -283,7 +283,7 @@ public class BaStoreScreenFsm : LgFsm
 
 		if (itemCosts.GetCurrencyCost("Diamonds") > 0)
 		{
-			diamondCost.label.text = itemCosts.GetCurrencyCost("Diamond").ToString();
+			diamondCost.label.text = itemCosts.GetCurrencyCost("Diamonds").ToString();
 			diamondCost.enabled = true;
 		}
 		else
@@ -329,7 +329,7 @@ public class BaStoreScreenFsm : LgFsm
                     ""Id"": 12,
                     ""Value"": " + CalculateDiamondCost(timeRemaining).ToString() +
                 @",
-                    ""AlternateId"": ""Diamond""
+                    ""AlternateId"": ""Diamonds""
                 }
             ]
         }

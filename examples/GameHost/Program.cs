@@ -26,12 +26,30 @@ public static class Program
     {
         string scene = args.Length > 0 ? args[0] : "TitleScreen";
         int frames = args.Length > 1 ? int.Parse(args[1]) : 300;
-        string server = (args.Length > 2 ? args[2] : "http://127.0.0.1:5080").TrimEnd('/');
+        string server = args.Length > 2 ? args[2] : "http://127.0.0.1:5080";
 
-        // The build targets Android: CreateParams chooses the Google billing and distribution portals.
+        Configure(server, Path.Combine(AppContext.BaseDirectory, "PlayerPrefs"));
+        EngineHost.SetLoadedLevelName(scene);
+        OpenScene(scene);
+        for (int i = 0; i < frames; i++)
+        {
+            EngineHost.RunFrame();
+        }
+        EngineHost.Quit();
+        return 0;
+    }
+
+    /// <summary>
+    /// Sets what Unity would before the first scene: the platform this build targets (Android: CreateParams chooses
+    /// the Google billing and distribution portals), the screen, the PlayerPrefs folder, the settings that point every
+    /// outside address at the stand-in server, and the scene loading that the game's own level loads go through.
+    /// </summary>
+    public static void Configure(string server, string playerPrefsFolder)
+    {
+        server = server.TrimEnd('/');
         EngineHost.SetPlatform(RuntimePlatform.Android, false);
         EngineHost.SetScreen(1280, 800);
-        EngineHost.SetPlayerPrefsFolder(Path.Combine(AppContext.BaseDirectory, "PlayerPrefs"));
+        EngineHost.SetPlayerPrefsFolder(playerPrefsFolder);
         Environment.SetEnvironmentVariable("EVBENIA_LANDEVO_API_URL", server + "/PublicServices/GamesPlatformApiRestV1.svc/");
         Environment.SetEnvironmentVariable("EVBENIA_MIXPANEL_URL", server + "/track/");
         Environment.SetEnvironmentVariable("EVBENIA_SERVER_MESSAGE_URL", server + "/Besieged/");
@@ -52,33 +70,25 @@ public static class Program
             }
             else if (name == "persistent_assets_additive")
             {
-                new GameObject("PersistentAssets");
-                new GameObject("ButtonClick").AddComponent<AudioSource>();
+                // The click sound sits under PersistentAssets, which the persistent FSM keeps across scenes.
+                new GameObject("ButtonClick").AddComponent<AudioSource>().transform.parent =
+                    new GameObject("PersistentAssets").transform;
             }
         };
-        EngineHost.SetLoadedLevelName(scene);
-        OpenScene(scene);
-
-        for (int i = 0; i < frames; i++)
-        {
-            EngineHost.RunFrame();
-        }
-        EngineHost.Quit();
-        return 0;
     }
 
     /// <summary>
     /// Creates the scene's one object that the repository's code knows: the core loader, or, on the loading screen,
     /// the loader MonoBehaviour that drives it.
     /// </summary>
-    static void OpenScene(string scene)
+    public static BaLgCoreLoader OpenScene(string scene)
     {
         Console.WriteLine("[GameHost] scene " + scene);
         GameObject sceneObject = new GameObject(scene);
         if (scene == "LoadingScreen")
         {
             sceneObject.AddComponent<BaSimpleLoaderMB>();
-            return;
+            return null;
         }
         BaLgCoreLoader loader = sceneObject.AddComponent<BaLgCoreLoader>();
         string fsmName;
@@ -86,5 +96,6 @@ public static class Program
         {
             loader.SceneFsmName = fsmName;
         }
+        return loader;
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.Collider: rays hit nothing and bounds are empty; only BoxColliders meet, in the
-// trigger pass of Physics.
+// Stand-in for Unity's UnityEngine.Collider: rays hit nothing and bounds are empty, except on a MeshCollider; only
+// BoxColliders meet, in the trigger pass of Physics.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -7,12 +7,12 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        public Bounds bounds
+        public virtual Bounds bounds
         {
             get { return new Bounds(); }
         }
 
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+        public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             hitInfo = new RaycastHit();
             return false;

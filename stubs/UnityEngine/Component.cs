@@ -1,4 +1,6 @@
 // Stand-in for Unity's UnityEngine.Component: something attached to a GameObject, with the shortcuts the game uses.
+using System.Reflection;
+
 namespace UnityEngine
 {
     public class Component : Object
@@ -42,11 +44,23 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        /// <summary>The field-by-field copy Instantiate puts on the copied GameObject.</summary>
+        /// <summary>The field-by-field copy Instantiate puts on the copied GameObject. As Unity's serialized copy does,
+        /// it gives the copy its own GUIContent, so a copied element's label is not the original's.</summary>
         internal virtual Component Copy(GameObject owner)
         {
             Component c = (Component)MemberwiseClone();
             c.gameObject = owner;
+            for (System.Type t = GetType(); t != typeof(Object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    GUIContent content = f.GetValue(c) as GUIContent;
+                    if (content != null)
+                    {
+                        f.SetValue(c, new GUIContent(content.text) { image = content.image });
+                    }
+                }
+            }
             live.Add(c);
             return c;
         }

@@ -210,14 +210,12 @@ namespace UnityEngine
             return found.Length > 0 ? found[0] : null;
         }
 
-        /// <summary>Components of the type on this object and its descendants, depth first, active objects only.</summary>
+        /// <summary>Components of the type on this object and its active descendants, depth first. As in the Unity the
+        /// game was written against, the object asked is searched even while it is inactive (a pooled prototype).</summary>
         public T[] GetComponentsInChildren<T>() where T : Component
         {
             List<T> found = new List<T>();
-            if (activeInHierarchy)
-            {
-                Collect(found);
-            }
+            Collect(found);
             return found.ToArray();
         }
 

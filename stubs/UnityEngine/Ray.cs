@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public struct Ray
     {
-        Vector3 origin;
-        Vector3 direction;
+        internal Vector3 origin;
+        internal Vector3 direction;
 
         public Ray(Vector3 origin, Vector3 direction)
         {

@@ -192,6 +192,10 @@ namespace EvbeNia
 			{
 				return default(T);
 			}
+			if (typeof(T).IsEnum)
+			{
+				return (T)Enum.Parse(typeof(T), s);
+			}
 			return (T)Convert.ChangeType(s, typeof(T), CultureInfo.InvariantCulture);
 		}
 		

@@ -39,8 +39,8 @@ namespace EvbeNia.DataManagement{
   
   public LgRuntimeArray(JSONObject arrayObj, T defaultValue) {
     OurArray = arrayObj;
-    SetType();
     this.defaultValue = defaultValue;
+    SetType();
     // When wrapping an existing array, capacity starts at its current length.
     capacity = arrayObj.list.Count;
   }
@@ -51,8 +51,8 @@ namespace EvbeNia.DataManagement{
     // SetField.
     OurArray.parent = LgRuntimeVars.Branch_GetJsonNodeByName(BranchName, InstanceName);
     this.capacity = initialCapacity;
-    SetType();
     defaultValue = defaultValues;
+    SetType();
     InitArrayWithDefaults();
   }
   

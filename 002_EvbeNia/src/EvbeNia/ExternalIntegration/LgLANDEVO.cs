@@ -789,7 +789,7 @@ namespace EvbeNia.ExternalIntegration {
 					successRequest = false;
 					hasError = true;
 					
-					Dictionary<string, object> dictResponse = DictResponse;
+					Dictionary<string, object> dictResponse = JSON.JsonObjectDecodeToDictionary(respBody);
 					if (dictResponse != null) {
 						foreach (string key in dictResponse.Keys) {
 							if (key.Contains("Message") == true) {
