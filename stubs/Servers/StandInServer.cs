@@ -94,6 +94,7 @@ public class StandInServer
 		string path = request.Url.AbsolutePath;
 		int status = 200;
 		string reply;
+		string shown = request.Url.Query;
 		if (path.Contains(LandevoApi))
 		{
 			reply = Landevo(path.Substring(path.IndexOf(LandevoApi) + LandevoApi.Length), body, ref status);
@@ -101,6 +102,8 @@ public class StandInServer
 		else if (path.StartsWith("/track"))
 		{
 			reply = Track(request.QueryString["data"] ?? HttpUtility.ParseQueryString(body)["data"]);
+			// The log names the event instead of the base64 text.
+			shown = reply == "1" ? " event " + JsonNode.Parse(events[events.Count - 1])["event"] : "";
 		}
 		else if (path.Substring(path.LastIndexOf('/') + 1).StartsWith("ServerMessage"))
 		{
@@ -116,7 +119,7 @@ public class StandInServer
 			reply = "{\"error\":\"No such route: " + path + "\"}";
 		}
 		string line = reply.Replace('\n', ' ');
-		Console.WriteLine("[Servers] " + request.HttpMethod + " " + request.Url.PathAndQuery + " -> " + status + " " + (line.Length > 80 ? line.Substring(0, 80) + "..." : line));
+		Console.WriteLine("[Servers] " + request.HttpMethod + " " + path + shown + " -> " + status + " " + (line.Length > 80 ? line.Substring(0, 80) + "..." : line));
 		byte[] bytes = Encoding.UTF8.GetBytes(reply);
 		context.Response.StatusCode = status;
 		context.Response.ContentType = "application/json";
