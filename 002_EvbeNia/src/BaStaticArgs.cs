@@ -49,7 +49,7 @@ public static class BaStaticArgs {
 	private const string FIRST_PLAY_PREF = "FirstPlay";
 
 	public const string EMAIL_BODY = "Please describe the bug: what you were doing, what you expected to happen and what happened instead.\n\n";
-	public const string FRIEND_EMAIL = "I've been defending my castle from hordes of bumbling skeletons in Besieged. It's free to play on Android, give it a try: https://play.google.com/store/apps/details?id=com.examplestudio.Besieged";
+	public const string FRIEND_EMAIL = "I've been defending my castle from hordes of bumbling skeletons. It's free to play on Android, give it a try!";
 
 	public static MENU EntryMenu = MENU.TitleScreen;
 

@@ -52,7 +52,7 @@ public static class Program
         EngineHost.SetPlayerPrefsFolder(playerPrefsFolder);
         Environment.SetEnvironmentVariable("EVBENIA_LANDEVO_API_URL", server + "/PublicServices/GamesPlatformApiRestV1.svc/");
         Environment.SetEnvironmentVariable("EVBENIA_MIXPANEL_URL", server + "/track/");
-        Environment.SetEnvironmentVariable("EVBENIA_SERVER_MESSAGE_URL", server + "/Besieged/");
+        Environment.SetEnvironmentVariable("EVBENIA_SERVER_MESSAGE_URL", server + "/message/");
         Environment.SetEnvironmentVariable("EVBENIA_STACKMOB_URL", server + "/stackmob/{0}");
 
         // A level the game loads itself brings its scene object, as Unity's scene file would. Additive scenes hold

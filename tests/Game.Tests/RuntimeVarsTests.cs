@@ -32,7 +32,7 @@ public class RuntimeVarsTests : GameTest
     }
 
     [Fact]
-    public void SaveBesiegedInfoWritesTheRuntimeTreeAndItsBackupToPlayerPrefs()
+    public void SavingTheGameInfoWritesTheRuntimeTreeAndItsBackupToPlayerPrefs()
     {
         GameHarness.Boot();
         SetGold(4321);

@@ -89,9 +89,9 @@ public class SocialTests : GameTest
         ILgEtceteraApi etcetera = LgEtceteraWrapper.GetApi();
         Assert.True(etcetera.IsAvailable() && !etcetera.IsBusy());
         etcetera.ShowWebPage("http://www.gamestudio.example/");
-        etcetera.ShowMailComposer("bugs@studio.example", "Besieged Bug", "body", false);
+        etcetera.ShowMailComposer("bugs@studio.example", "Bug report", "body", false);
         etcetera.AskForReview();
-        etcetera.ShowSMSComposer("Play Besieged!");
+        etcetera.ShowSMSComposer("Come and play!");
         LgEtceteraWrapper.onlyInstance.RemoveListener(listener);
 
         Assert.Equal(new[] { "ReturnedFromWeb", "MailComposerComplete", "RatingComplete", "SMSComposerComplete" }, listener.heard);

@@ -27,7 +27,7 @@ public class WebServicesTests : GameTest
 
         // Each scene load fetches the message again; a refused connection answers at once with an error status.
         string url = LgCore.EngineParams.ServerMessageURL;
-        LgCore.EngineParams.ServerMessageURL = "http://127.0.0.1:" + FreePort() + "/Besieged/ServerMessageGoogleV1.3.5.php";
+        LgCore.EngineParams.ServerMessageURL = "http://127.0.0.1:" + FreePort() + "/message/ServerMessageGoogleV1.3.5.php";
         ReloadTitle();
         Assert.True(Await(() => !LgOnlineManager.IsOnline()));
         Assert.Null(LgOnlineManager.GetCustomParam("DebugMenu"));
@@ -41,7 +41,7 @@ public class WebServicesTests : GameTest
     {
         GameHarness.Boot();
         string name = "knight" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        StackMobRequest request = new StackMobRequest("account", "besieged");
+        StackMobRequest request = new StackMobRequest("account", "castle");
         request.SetKeys("secret", "public");
 
         request.CreateUser("user", name, "pass word");
@@ -82,7 +82,7 @@ public class WebServicesTests : GameTest
         IAsyncResult received = listener.BeginGetContext(null, null);
         string setting = Environment.GetEnvironmentVariable("EVBENIA_STACKMOB_URL");
         Environment.SetEnvironmentVariable("EVBENIA_STACKMOB_URL", "http://127.0.0.1:" + port + "/{0}");
-        StackMobRequest request = new StackMobRequest("account", "besieged");
+        StackMobRequest request = new StackMobRequest("account", "castle");
         Environment.SetEnvironmentVariable("EVBENIA_STACKMOB_URL", setting);
         request.SetKeys("secret", "public");
         request.GetUser("user", "sir knight", 2);
@@ -96,7 +96,7 @@ public class WebServicesTests : GameTest
         Dictionary<string, string> oauth = Regex.Matches(sent.Headers["Authorization"], "(\\w+)=\"([^\"]*)\"")
             .ToDictionary(m => m.Groups[1].Value, m => Uri.UnescapeDataString(m.Groups[2].Value));
         Assert.Equal("public", oauth["oauth_consumer_key"]);
-        Assert.Equal("/account/api/0/besieged/user/sirknight", sent.Url.AbsolutePath);
+        Assert.Equal("/account/api/0/castle/user/sirknight", sent.Url.AbsolutePath);
         string parameters = string.Join("&", oauth.Where(p => p.Key != "oauth_signature").Append(new KeyValuePair<string, string>("_expand", "2"))
             .OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value)));
         string signed = "GET&" + Uri.EscapeDataString(sent.Url.GetLeftPart(UriPartial.Path)) + "&" + Uri.EscapeDataString(parameters);
