@@ -127,17 +127,17 @@ public class BaLoyaltyScreenFsm : LgFsm
 					LgiGUIManager.GetElement<iGUIImage>("img_Prize", _smartObject).image = LgBaseClass.FindTexture(loyaltyImages[i]);
 
 					// Slots at or beyond the streak are locked, earlier slots are shown as
-					// claimed, and only slot visitStreak - 1 gets a redeem button.
+					// claimed, and only the clamped "Today" slot gets a redeem button.
 					if(i >= BaDataLoyalty.visitStreak) //You can't redeem it yet
 					{
 						LgiGUIManager.GetElement<iGUIImage>("img_Prize", _smartObject).backgroundColor = new UnityEngine.Color(0.5F, 0.5F, 0.5F, 1F);
 						LgiGUIManager.GetElement<iGUIImage>("img_Lock", _smartObject).enabled = true;
 					}
-					else if(i < BaDataLoyalty.visitStreak - 1) //It's already been claimed
+					else if(i < Mathf.Min(BaDataLoyalty.visitStreak - 1, loyaltyPrizeCount - 1)) //It's already been claimed
 					{
 						LgiGUIManager.GetElement<iGUIImage>("img_CheckMark", _smartObject).enabled = true;
 					}
-					else if(i == BaDataLoyalty.visitStreak - 1) // This is TODAY. Let's make this one redeemable!
+					else if(i == Mathf.Min(BaDataLoyalty.visitStreak - 1, loyaltyPrizeCount - 1)) // This is TODAY. Let's make this one redeemable!
 					{
 						LgiGUIManager.GetElement<LgiGUICustomElement>("btn_Redeem", _smartObject).enabled = true;
 						LgiGUIManager.GetElement<LgiGUICustomElement>("btn_Redeem", _smartObject).userData = i;
@@ -183,8 +183,8 @@ public class BaLoyaltyScreenFsm : LgFsm
 				BaDataLoyalty.Start("Guest");
 
 				// The streak is checked again on click, and userData must be the int slot index
-				// set when the slot was built; any slot below the streak passes this check.
-				if(BaDataLoyalty.visitStreak > (int)caller.userData)
+				// set when the slot was built; only the clamped "Today" slot passes this check.
+				if((int)caller.userData == Mathf.Min(BaDataLoyalty.visitStreak - 1, BaLandevoGameParameters.Get<int>("LoyaltyPrizeCount") - 1))
 				{
 					BaLoyaltyScreenFsm.ClaimPrize(loyaltyPrizeType[(int)caller.userData], loyaltyPrizeAmmount[(int)caller.userData]);
 

@@ -34,25 +34,25 @@ public class BaPowerUpScreenFsm : LgFsm {
 
 	/// <summary>
 	/// Slot one is always open. Each further slot counts as unlocked only when its upgrade's
-	/// BuildPhase is exactly 3, so towersUnlocked ranges from 1 to 4.
+	/// BuildPhase is 4 (built), so towersUnlocked ranges from 1 to 4.
 	/// </summary>
 	public override void Start(){
 		towersUnlocked = 1; //Unlocked by default
 		
 		BaDataUpgrade.Start( "525" ); //Second tower slot
-		if( BaDataUpgrade.BuildPhase == 3 ) {
+		if( BaDataUpgrade.BuildPhase == 4 ) {
 			towersUnlocked += 1;
 		}
 		BaDataUpgrade.Stop();
 		//Third tower slot
 		BaDataUpgrade.Start( "537" ); 
-		if( BaDataUpgrade.BuildPhase == 3 ) {
+		if( BaDataUpgrade.BuildPhase == 4 ) {
 			towersUnlocked += 1;
 		}
 		BaDataUpgrade.Stop();
 		//Fourth tower slot
 		BaDataUpgrade.Start( "548" ); 
-		if( BaDataUpgrade.BuildPhase == 3 ) {
+		if( BaDataUpgrade.BuildPhase == 4 ) {
 			towersUnlocked += 1;
 		}
 		BaDataUpgrade.Stop();

@@ -1275,6 +1275,7 @@ public class BaStoreScreenFsm : LgFsm
             }
             else
             {
+                time = Math.Ceiling(time);
                 int hours = (int)Math.Floor(time / 3600);
                 time -= hours * 3600;
                 int minutes = (int)Math.Floor(time / 60);

@@ -73,6 +73,27 @@ public class LoyaltyTests : GameTest
     }
 
     [Theory]
+    [InlineData(1, 2, 0, 0)]
+    [InlineData(0, 9, 4, 240)]
+    public void OnlyTodaysSlotClampedToTheLastPrizeIsRedeemableAndEarlierSlotsPayNothing(int daysAgo, int streak, int slot, int paid)
+    {
+        GameHarness.Boot();
+        SetLoyalty(daysAgo, streak, daysAgo > 0);
+        SetBuildingTotal(0);
+        BaDataPlayer.Start("Guest");
+        BaDataPlayer.HasEmailedFriend = true;
+        BaDataPlayer.Stop();
+        int gold = Currencies()[0];
+        TitleScreenTests.OpenTitle(true, false);
+        Assert.True(GameHarness.RunUntil(() => TitleScreenTests.TodaysRedeem() != null, 60));
+        iGUIElement clicked = TitleScreenTests.Get<iGUIContainer>("PrizeContainer").items[slot];
+        Assert.Equal(paid == 0, In<iGUIImage>(clicked, "img_CheckMark").enabled);
+
+        StoreTests.Tap(In<iGUIImage>(clicked, "img_Prize"));
+        Assert.Equal(gold + paid, Currencies()[0]);
+    }
+
+    [Theory]
     [InlineData(1, 2, false, 3, 120)]
     [InlineData(1, 2, true, 3, 0)]
     [InlineData(3, 9, false, 1, 480)]

@@ -46,6 +46,23 @@ public class MenuFlowTests : GameTest
         Assert.Equal("LoadingScreen", Application.loadedLevelName);
     }
 
+    [Fact]
+    public void PowerUpScreenOpensATowerSlotForEachBuiltTowerButNotForALockedOne()
+    {
+        GameHarness.Boot();
+        Building("525", BaDataUpgrade.BUILT, 0);
+        Building("537", BaDataUpgrade.BUILT, 0);
+        Building("548", BaDataUpgrade.LOCKED, 0);
+        Scene("PowerUpScreen", "Label:lbl_TotalPrice;ListBox:PowerUpList;Container:RecruitsList;Button:DebugMenu");
+        iGUIContainer recruits = E<iGUIContainer>("RecruitsList");
+        Build(recruits, "Container:ctn_Tower,ctn_Tower,ctn_Tower,ctn_Tower");
+        recruits.items.ForEach(tower => Build((iGUIContainer)tower, "Image:img_Unlocked,img_Locked"));
+        Build(E<iGUIContainer>("ctn_Frame", SmartObject("PowerUp", "Label:lbl_Name,lbl_Type,lbl_Price;Container:ctn_Frame")), "Image:img_Image");
+        GameHarness.Frames(2);
+        Assert.True(InState(BaPowerUpScreenFsm.onlyInstance, "SelectPowerUpsState"));
+        Assert.Equal(new[] { true, true, true, false }, recruits.items.Select(tower => E<iGUIImage>("img_Unlocked", tower).enabled));
+    }
+
     static void ShowTab(int panel)
     {
         iGUITabPanel tabs = E<iGUITabPanel>("Tab Panel");

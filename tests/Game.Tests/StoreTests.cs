@@ -297,6 +297,20 @@ public class StoreTests : GameTest
     }
 
     [Fact]
+    public void BuildTimerRoundsTheRemainingSecondsUpBeforeSplittingThem()
+    {
+        GameHarness.Boot();
+        ResetUpgrades();
+        Building("525", 1, 0.1);
+        Building("531", 1, 0.1);
+
+        OpenStore(0, "UpgradeStoreIdleState");
+        GameHarness.Frames(40);
+        Assert.Equal("Time Remaining: 00:10:00", Text("CompletionTime", E<iGUIContainer>("525")));
+        Assert.Equal("Time Remaining: 00:05:00", Text("CompletionTime", E<iGUIContainer>("531")));
+    }
+
+    [Fact]
     public void AffordabilityNamesEachShortCurrencyAndChargingSpendsEveryCost()
     {
         GameHarness.Boot();
