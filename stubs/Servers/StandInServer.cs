@@ -209,13 +209,25 @@ public class StandInServer
 	}
 
 	/// <summary>
-	/// StackMob's user routes, /stackmob/{sub}/api/0/{app}/{class}[/{username}|/login|/logout]: users are kept in
-	/// memory, a login gives a session cookie, and the password is never sent back.
+	/// StackMob's user routes, /stackmob/{sub}/api/0/{app}/{class}[/{username}|/login|/logout|/createUserWithFacebook|
+	/// /facebookLogin]: users are kept in memory, a user made with a Facebook token (fb_at) logs in with that token, a
+	/// login gives a session cookie, and neither the password nor the token is sent back.
 	/// </summary>
 	string StackMob(HttpListenerRequest request, HttpListenerResponse response, string[] segments, JsonObject parameters, ref int status)
 	{
 		string cookie = "session_" + segments[4];
 		string name = segments.Length > 6 ? segments[6] : parameters["username"]?.ToString();
+		string facebookToken = parameters["fb_at"]?.ToString();
+		bool withFacebook = name == "createUserWithFacebook";
+		if ((withFacebook || name == "facebookLogin") && string.IsNullOrEmpty(facebookToken))
+		{
+			status = 401;
+			return "{\"error\":\"No Facebook token\"}";
+		}
+		if (withFacebook)
+		{
+			name = parameters["username"]?.ToString();
+		}
 		if (name == "logout")
 		{
 			string token = request.Cookies[cookie]?.Value;
@@ -230,18 +242,23 @@ public class StandInServer
 		string key = segments[5] + "/" + (name == "login" ? parameters["username"]?.ToString() : name);
 		JsonObject user;
 		users.TryGetValue(key, out user);
-		if (name == "login")
+		if (name == "facebookLogin")
 		{
-			if (user == null || user["password"]?.ToString() != parameters["password"]?.ToString())
+			key = users.Keys.FirstOrDefault(k => k.StartsWith(segments[5] + "/") && users[k]["fb_at"]?.ToString() == facebookToken);
+			user = key != null ? users[key] : null;
+		}
+		if (name == "login" || name == "facebookLogin")
+		{
+			if (user == null || name == "login" && user["password"]?.ToString() != parameters["password"]?.ToString())
 			{
 				status = 401;
-				return "{\"error\":\"Invalid username or password\"}";
+				return "{\"error\":\"Invalid username, password or Facebook token\"}";
 			}
 			string token = Guid.NewGuid().ToString("N");
 			logins[token] = key;
 			response.Headers.Add("Set-Cookie", cookie + "=" + token);
 		}
-		else if (request.HttpMethod == "POST")
+		else if (request.HttpMethod == "POST" || withFacebook)
 		{
 			if (string.IsNullOrEmpty(name) || user != null)
 			{
@@ -269,6 +286,7 @@ public class StandInServer
 		}
 		JsonObject shown = (JsonObject)user.DeepClone();
 		shown.Remove("password");
+		shown.Remove("fb_at");
 		return shown.ToJsonString();
 	}
 

@@ -137,6 +137,8 @@ namespace UnityEngine
             Input.inputString = text;
         }
 
+        /// <summary>As Unity simulates the mouse with touches by default, the first touch is also the left mouse
+        /// button and its position; the position stays where the finger was lifted.</summary>
         public static void SetTouches(params Vector2[] positions)
         {
             Touch[] touches = new Touch[positions.Length];
@@ -145,6 +147,11 @@ namespace UnityEngine
                 touches[i].position = positions[i];
             }
             Input.touches = touches;
+            if (positions.Length > 0)
+            {
+                Input.mousePosition = new Vector3(positions[0].x, positions[0].y, 0);
+            }
+            Input.mouseButtons[0] = positions.Length > 0;
         }
 
         /// <summary>OnApplicationPause(paused) to every live script on a GameObject.</summary>

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Input: mouse, touch and typed-text state, set by the host through EngineHost.
+// Stand-in for Unity's UnityEngine.Input: mouse, touch and typed-text state, set by the host through EngineHost; as
+// Unity simulates the mouse with touches by default, the first touch is also the left mouse button and its position.
 namespace UnityEngine
 {
     public static class Input

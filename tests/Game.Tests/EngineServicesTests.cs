@@ -108,6 +108,26 @@ public class EngineServicesTests : GameTest
     }
 
     [Fact]
+    public void AOneShotFreesItsChannelAtTheClipEndAndALoopPlaysOn()
+    {
+        GameHarness.Boot();
+        LgAudioManagerSfx shot = Sound("TestShot", 0);
+        shot.thisClip.length = 1.5f;
+        LgAudioManagerSfx hum = Sound("TestHum", 0);
+        hum.Loop = true;
+        Load("audio_test_additive");
+
+        LgAudioManager.PlaySfx("TestShot");
+        int humId = LgAudioManager.PlaySfx("TestHum");
+        GameHarness.Frames(90);
+        Assert.Null(LgAudioManager.GetChannelForSound("TestShot"));
+        Assert.NotNull(LgAudioManager.GetChannelForSound("TestHum"));
+        LgAudioManager.StopSfx(humId);
+        Object.Destroy(shot.gameObject);
+        Object.Destroy(hum.gameObject);
+    }
+
+    [Fact]
     public void TexturesOfLoadedMaterialsAreFoundByName()
     {
         GameHarness.Boot();

@@ -59,6 +59,24 @@ public class GuiManagerTests : GameTest
     }
 
     [Fact]
+    public void AFingerTapClicksTheButtonUnderIt()
+    {
+        iGUIRoot root = OpenScene();
+        iGUIButton play = Place<iGUIButton>(root, "03 - Play", 100, 100);
+        root.refreshRect();
+        LgiGUIManager.Init();
+        Listener listener = new Listener(true);
+        LgiGUIManager.onlyInstance.AddListener(listener);
+
+        Rect r = play.getAbsoluteRect();
+        EngineHost.SetTouches(new Vector2(r.x + r.width / 2, Screen.height - (r.y + r.height / 2)));
+        GameHarness.Frames(1);
+        EngineHost.SetTouches();
+        GameHarness.Frames(1);
+        Assert.Equal(new[] { "03 - Play" }, listener.Clicks);
+    }
+
+    [Fact]
     public void ElementsAreFoundByNameOrByTheNameAfterASortingPrefix()
     {
         iGUIRoot root = OpenScene();

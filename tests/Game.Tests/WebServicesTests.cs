@@ -72,6 +72,30 @@ public class WebServicesTests : GameTest
     }
 
     [Fact]
+    public void StackMobUserCreatedWithAFacebookTokenLogsInWithThatTokenOnly()
+    {
+        GameHarness.Boot();
+        string token = Guid.NewGuid().ToString("N");
+        StackMobRequest request = new StackMobRequest("account", "game");
+        request.SetKeys("secret", "public");
+        Func<string> status = () => { Assert.True(Await(() => request.isDone)); return request.StatusCode; };
+
+        // An empty token, as the Facebook stand-in's failed login leaves, is refused.
+        request.CreateUserWithFacebook("user", "archer" + token, "");
+        Assert.Equal("401", status());
+        request.CreateUserWithFacebook("user", "archer" + token, token);
+        Assert.Equal("201", status());
+        request.LoginWithFacebook("user", "other" + token);
+        Assert.Equal("401", status());
+        request.LoginWithFacebook("user", token);
+        Assert.Equal("200", status());
+        Assert.Equal("archer" + token, request.DictResponse[".username"]);
+        // Logging out needs the session cookie that the login gave.
+        request.LogoutUser("user");
+        Assert.Equal("200", status());
+    }
+
+    [Fact]
     public void StackMobCallIsSignedWithOAuth()
     {
         GameHarness.Boot();
