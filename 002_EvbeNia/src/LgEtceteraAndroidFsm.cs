@@ -1,9 +1,10 @@
+using UnityEngine;
 using EvbeNia;
 using EvbeNia.FsmManagement;
 
 /// <summary>
-/// Android handler for the Etcetera API; its ready state is the API. No native Etcetera binding
-/// is part of this build, so each request is logged and a native screen counts as closed at once.
+/// Android handler for the Etcetera API; its ready state is the API. Each request goes to the
+/// native binding, and the plugin's closed events are passed on to the wrapper's listeners.
 /// </summary>
 public class LgEtceteraAndroidFsm : LgEtceteraApiHandlerFsm
 {
@@ -16,30 +17,27 @@ public class LgEtceteraAndroidFsm : LgEtceteraApiHandlerFsm
 			mainFsm = parent;
 		}
 		
-		void Log(string msg)
-		{
-			LgBaseClass.DebugLog(msg, "LgEtcetera");
-		}
-		
 		public void Init(LgEtceteraManagerParams initParams)
 		{
 			mainFsm.initParams = initParams;
 		}
 		
+		/// <summary>
+		/// Busy while a page, composer or review prompt the plugin opened is still showing.
+		/// </summary>
 		public bool IsBusy()
 		{
-			return false;
+			return EtceteraAndroid.isShowing();
 		}
 		
 		public bool IsAvailable()
 		{
-			return true;
+			return EtceteraAndroid.isAvailable();
 		}
 		
 		public void ShowMailComposer(string toAddress, string subject, string body, bool isHTML)
 		{
-			Log("Mail composer to " + toAddress + ": " + subject);
-			LgEtceteraWrapper.onlyInstance.FireMailComposerComplete();
+			EtceteraAndroid.showMailComposer(toAddress, subject, body, isHTML);
 		}
 		
 		public void ShowLoadingProgress(bool bShow)
@@ -47,27 +45,30 @@ public class LgEtceteraAndroidFsm : LgEtceteraApiHandlerFsm
 			mainFsm._ShowLoading(bShow);
 		}
 		
+		/// <summary>
+		/// The same review prompt as AskForReview.
+		/// </summary>
 		public void PromptForRating()
 		{
-			Log("Rating prompt");
-			LgEtceteraWrapper.onlyInstance.FireRatingComplete();
+			AskForReview();
 		}
 		
 		public void ShowWebPage(string URL)
 		{
-			Log("Web page: " + URL);
-			LgEtceteraWrapper.onlyInstance.FireReturnedFromWeb();
+			EtceteraAndroid.showWebPage(URL);
 		}
 		
 		public void ShowAlertWithTitleMessageAndButton(string title, string message, string buttonName)
 		{
-			Log("Alert: " + title + " - " + message + " [" + buttonName + "]");
+			EtceteraAndroid.showAlert(title, message, buttonName);
 		}
 		
+		/// <summary>
+		/// Only the Android link is used.
+		/// </summary>
 		public void AskForReviewNow(string title, string message, string androidLink, string iOSLink)
 		{
-			Log("Review prompt: " + title + " - " + message + " (" + androidLink + ")");
-			LgEtceteraWrapper.onlyInstance.FireRatingComplete();
+			EtceteraAndroid.showReviewPrompt(title, message, androidLink);
 		}
 		
 		/// <summary>
@@ -81,28 +82,27 @@ public class LgEtceteraAndroidFsm : LgEtceteraApiHandlerFsm
 		
 		public void ShowSMSComposer(string message)
 		{
-			Log("SMS composer: " + message);
-			LgEtceteraWrapper.onlyInstance.FireSMSComposerComplete();
+			EtceteraAndroid.showSmsComposer(message);
 		}
 		
 		public bool IsEmailAvailable()
 		{
-			return false;
+			return EtceteraAndroid.mailApp;
 		}
 		
 		public bool IsSMSAvailable()
 		{
-			return false;
+			return EtceteraAndroid.smsApp;
 		}
 		
 		public void SetLocalNotification(string message, string header, long millisecondsUntilDisplay)
 		{
-			Log("Local notification in " + millisecondsUntilDisplay + " ms: " + header + " - " + message);
+			EtceteraAndroid.scheduleNotification(header, message, millisecondsUntilDisplay);
 		}
 		
 		public void ClearLocalNotifications()
 		{
-			Log("Local notifications cleared");
+			EtceteraAndroid.clearNotifications();
 		}
 	}
 	
@@ -112,8 +112,50 @@ public class LgEtceteraAndroidFsm : LgEtceteraApiHandlerFsm
 	public LgEtceteraAndroidFsm()
 	{
 		readyState = new ReadyState(this);
+		
+		GameObject gameObject = GameObject.Find("EtceteraAndroidManager");
+		
+		LgBaseClass.DebugAssert(gameObject == null, "There should not be one of these in the scene already!");
+		
+		// DontDestroyOnLoad keeps the manager object, and its events, alive across scene loads.
+		if (gameObject == null)
+		{
+			gameObject = new GameObject("EtceteraAndroidManager");
+			gameObject.AddComponent("EtceteraAndroidManager");
+			UnityEngine.Object.DontDestroyOnLoad(gameObject);
+		}
+		
 		SwapState(readyState);
+		
+		EtceteraAndroidManager.webPageClosedEvent		+= webPageClosed;
+		EtceteraAndroidManager.mailComposerClosedEvent	+= mailComposerClosed;
+		EtceteraAndroidManager.smsComposerClosedEvent	+= smsComposerClosed;
+		EtceteraAndroidManager.reviewPromptClosedEvent	+= reviewPromptClosed;
 	}
+	
+	#region Etcetera Event Response Behaviour
+	
+	void webPageClosed()
+	{
+		LgEtceteraWrapper.onlyInstance.FireReturnedFromWeb();
+	}
+	
+	void mailComposerClosed()
+	{
+		LgEtceteraWrapper.onlyInstance.FireMailComposerComplete();
+	}
+	
+	void smsComposerClosed()
+	{
+		LgEtceteraWrapper.onlyInstance.FireSMSComposerComplete();
+	}
+	
+	void reviewPromptClosed()
+	{
+		LgEtceteraWrapper.onlyInstance.FireRatingComplete();
+	}
+	
+	#endregion Etcetera Event Response Behaviour
 	
 	public override ILgEtceteraApi GetApi()
 	{
@@ -127,6 +169,13 @@ public class LgEtceteraAndroidFsm : LgEtceteraApiHandlerFsm
 	public override void _ShowLoading(bool bShow)
 	{
 		loadingIndicatorCount += bShow ? 1 : -1;
-		LgBaseClass.DebugLog("Loading indicator count: " + loadingIndicatorCount, "LgEtcetera");
+		if (loadingIndicatorCount > 0)
+		{
+			EtceteraAndroid.showSpinner();
+		}
+		else
+		{
+			EtceteraAndroid.hideSpinner();
+		}
 	}
 }

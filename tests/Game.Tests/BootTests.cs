@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using EvbeNia;
@@ -110,21 +109,26 @@ public class BootTests : GameTest
         BaDataUpgrade.Stop();
         string level = Application.loadedLevelName;
 
-        string paused = Output(() => EngineHost.Pause(true));
-        string quit = Output(() => LgCore.CorePersistentFsm.DoOnApplicationQuit());
+        int before = EtceteraAndroid.notifications.Count;
+        EngineHost.Pause(true);
+        int paused = EtceteraAndroid.notifications.Count;
+        LgCore.CorePersistentFsm.DoOnApplicationQuit();
+        var set = EtceteraAndroid.notifications.ToList();
         EngineHost.Pause(false);
 
         BaDataUpgrade.Start(0);
         BaDataUpgrade.BuildPhase = phase;
         BaDataUpgrade.BuildStartTime = started;
         BaDataUpgrade.Stop();
-        foreach (string log in new[] { paused, quit })
+        foreach (var scheduled in new[] { set.Skip(before).Take(paused - before), set.Skip(paused) })
         {
-            Assert.Contains("Local notification in 151200000 ms", log);
-            Assert.Contains("Local notification in 604800000 ms", log);
-            Assert.Contains("Local notification in 14400000 ms", log);
-            Assert.Contains(upgrade + " has finished building!", log);
+            Assert.Contains(scheduled, n => n.millisecondsUntilDisplay == 151200000);
+            Assert.Contains(scheduled, n => n.millisecondsUntilDisplay == 604800000);
+            Assert.Contains(scheduled, n => n.millisecondsUntilDisplay == 14400000);
+            Assert.Contains(scheduled, n => n.message == upgrade + " has finished building!");
         }
+        // Resuming cleared them.
+        Assert.Empty(EtceteraAndroid.notifications);
         Assert.Equal(level, Application.loadedLevelName);
         BaDataLoyalty.Start("Guest");
         Assert.Equal(3, BaDataLoyalty.visitStreak);
@@ -145,24 +149,5 @@ public class BootTests : GameTest
         Assert.Equal("InitialLoadingScreen", Application.loadedLevelName);
         // The scene itself is SceneLoaderStartsTheSceneFsmOnceThePersistentFsmIsReady's.
         GameObject.Find("InitialLoadingScreen").GetComponent<BaLgCoreLoader>().enabled = false;
-    }
-
-    /// <summary>
-    /// What the game writes to the console (the engine's log) while action runs.
-    /// </summary>
-    static string Output(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
     }
 }

@@ -92,9 +92,13 @@ public class SocialTests : GameTest
         etcetera.ShowMailComposer("bugs@studio.example", "Bug report", "body", false);
         etcetera.AskForReview();
         etcetera.ShowSMSComposer("Come and play!");
+        // The plugin closes them on a later frame; until then the device is busy.
+        Assert.True(etcetera.IsBusy() && listener.heard.Count == 0);
+        Assert.True(GameHarness.RunUntil(() => listener.heard.Count == 4, 10));
         LgEtceteraWrapper.onlyInstance.RemoveListener(listener);
 
         Assert.Equal(new[] { "ReturnedFromWeb", "MailComposerComplete", "RatingComplete", "SMSComposerComplete" }, listener.heard);
+        Assert.False(etcetera.IsBusy());
     }
 
     static int[] Purse()

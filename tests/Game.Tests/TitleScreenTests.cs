@@ -105,7 +105,7 @@ public class TitleScreenTests : GameTest
         Leaf<LgiGUICustomElement>(welcome, "btn_FemKnight");
         Leaf<LgiGUICustomElement>(welcome, "btn_MaleKnight");
         iGUIContainer options = GameHarness.Add<iGUIContainer>(root, "OptionsScreen");
-        foreach (string n in new[] { "OptResetIcon", "OptionsBack", "OptMoreGames", "OptShare" })
+        foreach (string n in new[] { "OptResetIcon", "OptionsBack", "OptMoreGames", "OptShare", "OptFacebook" })
         {
             Leaf<LgiGUICustomElement>(options, n);
         }
@@ -255,7 +255,7 @@ public class TitleScreenTests : GameTest
 
         GameHarness.Click(more);
 
-        Assert.Equal(1, watch.pages);
+        Assert.True(GameHarness.RunUntil(() => watch.pages == 1, 10));
     }
 
     [Fact]
@@ -284,6 +284,20 @@ public class TitleScreenTests : GameTest
         Assert.True(GameHarness.RunUntil(BaMainMenuFsm.isTitleState, 10));
         Assert.False(Get<iGUIContainer>("OptionsScreen").enabled);
         LgAudioManager.MuteMusic(false);
+    }
+
+    [Fact]
+    public void OptionsFacebookLinkOpensThePageAndReportsTheReturn()
+    {
+        OpenTitleState();
+        EtceteraWatch watch = new EtceteraWatch();
+        GameHarness.Click(Get<iGUIImage>("img_OptionsButton"));
+        Assert.True(GameHarness.RunUntil(() => Get<iGUIContainer>("OptionsScreen").enabled, 10));
+
+        GameHarness.Click(Get<LgiGUICustomElement>("OptFacebook"));
+
+        Assert.Equal("http://www.facebook.com/pages/Example-Studio/100000000000000", EtceteraAndroid.page);
+        Assert.True(GameHarness.RunUntil(() => watch.pages == 1, 10));
     }
 
     [Fact]
@@ -318,7 +332,9 @@ public class TitleScreenTests : GameTest
         GameHarness.Click(Get<LgiGUICustomElement>("btn_OkButton"));
 
         Assert.True(GameHarness.RunUntil(BaMainMenuFsm.isTitleState, 10));
-        Assert.Equal(1, watch.mails);
+        // The composer shows until the player closes it on a later frame.
+        Assert.True(LgEtceteraWrapper.GetApi().IsBusy());
+        Assert.True(GameHarness.RunUntil(() => watch.mails == 1, 10));
     }
 
     [Fact]
@@ -346,7 +362,7 @@ public class TitleScreenTests : GameTest
         Assert.Equal(DateTime.Now.DayOfYear, BaDataPlayer.LastPromptedToEmailFriend);
         BaDataPlayer.Level = level;
         BaDataPlayer.Stop();
-        Assert.Equal(1, watch.mails);
+        Assert.True(GameHarness.RunUntil(() => watch.mails == 1, 10));
         Assert.True(AwaitTracked("SentEmailToFriend", tracked));
     }
 
