@@ -205,8 +205,15 @@ public class BaArrowManager : LgObject
     private void EndFlight(Arrow arrow, bool blocked)
     {
         Vector3 position = arrow.gameObject.transform.position;
-        // A shield, the mage's or an enemy's (a strike that names no enemy), deflects the arrow.
-        if (blocked || (arrow.collider.targetHit && arrow.collider.enemyHit == null))
+        // A player's arrow that struck an enemy, body or shield, carries where it struck; counted
+        // for the stage's accuracy.
+        if (arrow.collider.arrowData.ImpactLocation.sqrMagnitude > 0.0f)
+        {
+            ++BaStaticArgs.scoreArrowHitsCurrentStage;
+        }
+        // A shield, the mage's or an enemy's (a strike the shield left without damage), deflects
+        // the arrow.
+        if (blocked || (arrow.collider.targetHit && arrow.collider.potentialDamage == 0.0f))
         {
             BaLevelFsm.arrowTingParticles.PlayParticleAtPosition(position);
         }

@@ -51,6 +51,39 @@ public class WeaponTests : GameTest
         Assert.Equal(2, BaStaticArgs.scoreArrowsFiredCurrentStage);
     }
 
+    [Fact]
+    public void ArrowThatStrikesCountsAsAHitForTheStagesAccuracy()
+    {
+        BaEnemyFsm hammer;
+        Vector3 target = StunnedHammer(out hammer);
+
+        TapAt(target);
+        Assert.True(GameHarness.RunUntil(() => hammer.Health < 30f, 30));
+        BaLevelFsm.DamageCastle(150f);
+        GameHarness.Frames(2);
+
+        Assert.Equal(100, BaStaticArgs.scoreAccuracyPercentage);
+    }
+
+    [Fact]
+    public void ExplosiveArrowThatStrikesOneOfAGroupBlastsTheOthersInReach()
+    {
+        StageTests.SetConsumable("504", 1);
+        BaEnemyFsm hammer;
+        Vector3 target = StunnedHammer(out hammer);
+        Assert.True(GameHarness.RunUntil(() => StageTests.InState(BaEnemySpawnerFsm.onlyInstance, "WaitingState"), 30));
+        BaEnemySpawnerFsm.ManuallySpawnEnemyTut();
+        Assert.True(GameHarness.RunUntil(() => BaEnemySpawnerFsm.GetSpawnCount() == 2, 30));
+        EnemyTests.Hit(BaEnemySpawnerFsm.onlyInstance.GetActiveEnemies()[1], 0f, DamageType.Normal, Debuffs.Stunned);
+        BaPlayerFsm.SetCurrentWeaponType(ArrowType.ExplosiveArrows);
+
+        TapAt(target);
+        GameHarness.Frames(30);
+
+        // Each of the two hammers of 30 took the blast of 25, the one struck also the arrow's 10.
+        Assert.All(BaEnemySpawnerFsm.onlyInstance.GetActiveEnemies(), e => Assert.True(e.Health <= 5f));
+    }
+
     [Theory]
     [InlineData(ArrowType.VolleyOfArrows, 1, "558", 5, 1)]
     [InlineData(ArrowType.FlameArrows, 6, "498", 1, 0)]
