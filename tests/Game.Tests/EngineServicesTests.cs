@@ -159,18 +159,17 @@ public class EngineServicesTests : GameTest
         LgInputManager.onlyInstance.AddListener(second);
         try
         {
-            Tap(640, 200);
+            GameHarness.Tap(new Vector2(640, 200));
             Assert.Equal(0.5f, first.Clicks[0].x, 3);
             Assert.Equal(0.25f, first.Clicks[0].y, 3);
             Assert.Empty(second.Clicks);
             Assert.Equal(1, second.AllClicks);
-            Tap(640, 200);
+            GameHarness.Tap(new Vector2(640, 200));
             Assert.Equal(2, first.Clicks.Count);
             Assert.Equal(1, second.DoubleClicks);
             GameHarness.Frames(10);
 
-            Rect r = button.getAbsoluteRect();
-            Tap(r.x + r.width / 2, Screen.height - (r.y + r.height / 2));
+            GameHarness.Tap(GameHarness.PointOn(button));
             Assert.Equal(2, first.Clicks.Count);
             GameHarness.Frames(10);
 
@@ -286,16 +285,5 @@ public class EngineServicesTests : GameTest
     {
         LgCore.LoadLevelAdditiveAsynch(additiveScene);
         GameHarness.Frames(2);
-    }
-
-    /// <summary>
-    /// Finger 0 down for a frame and up for a frame, at pixels x, y (y up).
-    /// </summary>
-    static void Tap(float x, float y)
-    {
-        EngineHost.SetTouches(new Vector2(x, y));
-        GameHarness.Frames(1);
-        EngineHost.SetTouches();
-        GameHarness.Frames(1);
     }
 }

@@ -89,15 +89,34 @@ public static class GameHarness
     }
 
     /// <summary>
-    /// Presses and releases the left mouse button over the element's middle, a frame each.
+    /// The point at a fraction (fx, fy) of the element's rect (its middle by default), in screen pixels, y up.
     /// </summary>
-    public static void Click(iGUIElement element)
+    public static Vector3 PointOn(iGUIElement element, float fx = 0.5f, float fy = 0.5f)
     {
         Rect r = element.getAbsoluteRect();
-        Vector3 at = new Vector3(r.x + r.width / 2, Screen.height - (r.y + r.height / 2), 0);
+        return new Vector3(r.x + r.width * fx, Screen.height - (r.y + r.height * fy), 0);
+    }
+
+    /// <summary>
+    /// Presses and releases the left mouse button at PointOn(element, fx, fy), a frame each.
+    /// </summary>
+    public static void Click(iGUIElement element, float fx = 0.5f, float fy = 0.5f)
+    {
+        Vector3 at = PointOn(element, fx, fy);
         EngineHost.SetMouse(at, true, false);
         EngineHost.RunFrame();
         EngineHost.SetMouse(at, false, false);
+        EngineHost.RunFrame();
+    }
+
+    /// <summary>
+    /// Touches the screen with one finger and lifts it, a frame each.
+    /// </summary>
+    public static void Tap(Vector2 at)
+    {
+        EngineHost.SetTouches(at);
+        EngineHost.RunFrame();
+        EngineHost.SetTouches();
         EngineHost.RunFrame();
     }
 }

@@ -68,11 +68,7 @@ public class GuiManagerTests : GameTest
         Listener listener = new Listener(true);
         LgiGUIManager.onlyInstance.AddListener(listener);
 
-        Rect r = play.getAbsoluteRect();
-        EngineHost.SetTouches(new Vector2(r.x + r.width / 2, Screen.height - (r.y + r.height / 2)));
-        GameHarness.Frames(1);
-        EngineHost.SetTouches();
-        GameHarness.Frames(1);
+        GameHarness.Tap(GameHarness.PointOn(play));
         Assert.Equal(new[] { "03 - Play" }, listener.Clicks);
     }
 
@@ -164,7 +160,7 @@ public class GuiManagerTests : GameTest
     /// </summary>
     static Vector2 At(iGUIElement element, float across)
     {
-        Rect r = element.getAbsoluteRect();
-        return new Vector2((r.x + r.width * across) / Screen.width, 1 - (r.y + r.height * across) / Screen.height);
+        Vector3 p = GameHarness.PointOn(element, across, across);
+        return new Vector2(p.x / Screen.width, p.y / Screen.height);
     }
 }

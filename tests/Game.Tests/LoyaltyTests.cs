@@ -29,6 +29,24 @@ public class LoyaltyTests : GameTest
         return c;
     }
 
+    /// <summary>
+    /// Opens the title scene on the loyalty screen, with the e-mail prompt already answered, and gives its prize
+    /// slots and the gold held before it opened.
+    /// </summary>
+    static List<iGUIElement> OpenLoyaltyScreen(int daysAgo, int streak, bool claimed, int buildings, out int gold)
+    {
+        GameHarness.Boot();
+        SetLoyalty(daysAgo, streak, claimed);
+        SetBuildingTotal(buildings);
+        BaDataPlayer.Start("Guest");
+        BaDataPlayer.HasEmailedFriend = true;
+        BaDataPlayer.Stop();
+        gold = Currencies()[0];
+        TitleScreenTests.OpenTitle(true, false);
+        Assert.True(GameHarness.RunUntil(() => TitleScreenTests.TodaysRedeem() != null, 60));
+        return TitleScreenTests.Get<iGUIContainer>("PrizeContainer").items;
+    }
+
     static T In<T>(iGUIElement slot, string name) where T : iGUIElement
     {
         return LgiGUIManager.GetElement<T>(name, slot);
@@ -37,16 +55,8 @@ public class LoyaltyTests : GameTest
     [Fact]
     public void LoyaltyScreenOffersTodaysPrizeAndRedeemPaysItTimesBuildingsPlusOne()
     {
-        GameHarness.Boot();
-        SetLoyalty(1, 2, true);
-        SetBuildingTotal(1);
-        BaDataPlayer.Start("Guest");
-        BaDataPlayer.HasEmailedFriend = true;
-        BaDataPlayer.Stop();
-        int gold = Currencies()[0];
-        TitleScreenTests.OpenTitle(true, false);
-        Assert.True(GameHarness.RunUntil(() => TitleScreenTests.TodaysRedeem() != null, 60));
-        List<iGUIElement> slots = TitleScreenTests.Get<iGUIContainer>("PrizeContainer").items;
+        int gold;
+        List<iGUIElement> slots = OpenLoyaltyScreen(1, 2, true, 1, out gold);
         Assert.Equal(5, slots.Count);
         Assert.Equal(DateTime.Today.AddDays(-2).DayOfWeek.ToString(), In<iGUILabel>(slots[0], "lbl_Day").label.text);
         Assert.Equal("Today", In<iGUILabel>(slots[2], "lbl_Day").label.text);
@@ -77,16 +87,8 @@ public class LoyaltyTests : GameTest
     [InlineData(0, 9, 4, 240)]
     public void OnlyTodaysSlotClampedToTheLastPrizeIsRedeemableAndEarlierSlotsPayNothing(int daysAgo, int streak, int slot, int paid)
     {
-        GameHarness.Boot();
-        SetLoyalty(daysAgo, streak, daysAgo > 0);
-        SetBuildingTotal(0);
-        BaDataPlayer.Start("Guest");
-        BaDataPlayer.HasEmailedFriend = true;
-        BaDataPlayer.Stop();
-        int gold = Currencies()[0];
-        TitleScreenTests.OpenTitle(true, false);
-        Assert.True(GameHarness.RunUntil(() => TitleScreenTests.TodaysRedeem() != null, 60));
-        iGUIElement clicked = TitleScreenTests.Get<iGUIContainer>("PrizeContainer").items[slot];
+        int gold;
+        iGUIElement clicked = OpenLoyaltyScreen(daysAgo, streak, daysAgo > 0, 0, out gold)[slot];
         Assert.Equal(paid == 0, In<iGUIImage>(clicked, "img_CheckMark").enabled);
 
         StoreTests.Tap(In<iGUIImage>(clicked, "img_Prize"));

@@ -272,7 +272,7 @@ public class TitleScreenTests : GameTest
         Assert.False(music.values[0]);
         Assert.False(Get<iGUIContainer>("ctn_Currency").enabled);
 
-        iGUITests.ClickAt(music, 0.5f, 0.75f);
+        GameHarness.Click(music, 0.5f, 0.75f);
 
         BaDataPlayer.Start("Guest");
         bool muted = BaDataPlayer.MusicMuted;

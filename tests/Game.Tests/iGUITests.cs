@@ -8,19 +8,6 @@ using Xunit;
 public class iGUITests : GameTest
 {
     /// <summary>
-    /// Presses and releases the left button at a fraction (fx, fy) of the element's rect, a frame each.
-    /// </summary>
-    internal static void ClickAt(iGUIElement element, float fx, float fy)
-    {
-        Rect r = element.getAbsoluteRect();
-        Vector3 at = new Vector3(r.x + r.width * fx, Screen.height - (r.y + r.height * fy), 0);
-        EngineHost.SetMouse(at, true, false);
-        EngineHost.RunFrame();
-        EngineHost.SetMouse(at, false, false);
-        EngineHost.RunFrame();
-    }
-
-    /// <summary>
     /// A root of its own (not "iGUI Root"), updated for a frame, with a box at (100, 50) of 400 x 200 GUI units.
     /// </summary>
     static iGUIContainer NewBox()
@@ -104,16 +91,16 @@ public class iGUITests : GameTest
         tabs.valueChangeCallback = e => raised++;
         box.refreshRect();
 
-        ClickAt(lone, 0.5f, 0.75f);
+        GameHarness.Click(lone, 0.5f, 0.75f);
         Assert.True(lone.values[0]);
-        ClickAt(lone, 0.5f, 0.75f);
+        GameHarness.Click(lone, 0.5f, 0.75f);
         Assert.False(lone.values[0]);
-        ClickAt(tabs, 0.5f, 0.875f);
+        GameHarness.Click(tabs, 0.5f, 0.875f);
         Assert.Equal(new List<bool> { false, false, true }, tabs.values);
         Assert.Equal(3, raised);
 
-        ClickAt(tabs, 0.5f, 0.875f);
-        ClickAt(tabs, 0.5f, 0.1f);
+        GameHarness.Click(tabs, 0.5f, 0.875f);
+        GameHarness.Click(tabs, 0.5f, 0.1f);
         tabs.selectOption(0);
         lone.values[0] = true;
         Assert.Equal(0, tabs.selectedIndex);
