@@ -58,7 +58,7 @@ namespace EvbeNia.ExternalIntegration
 			appName = appname;
 			// The host is the StackMob address with the subdomain filled in, and the uri "/api/0/"
 			// plus the app name; both must be set before any call.
-			host = string.Format(EvbeNiaParams.Setting("EVBENIA_STACKMOB_URL", "https://{0}.mob1.stackmob.com"), subDomain);
+			SetSubDomain(subDomain);
 			uri = "/api/0/" + appname+"/";
 
 		}
