@@ -7,8 +7,6 @@ using EvbeNia.FsmManagement;
 /// </summary>
 public class BaEnchantedSkeletonFsm : BaMageFsm
 {
-    private MageCastState mageCastState;
-
     public BaEnchantedSkeletonFsm()
         : base("EnchantedFsm")
     {
@@ -45,96 +43,19 @@ public class BaEnchantedSkeletonFsm : BaMageFsm
         }
     }
 
-    public override void ReachedCastleWall()
-    {
-        base.ReachedCastleWall();
-        SwapState(mageCastState);
-    }
-
-    protected override void InflictDamageOntoCastle(float damage)
-    {
-        BaLevelFsm.DamageCastle(damage);
-    }
-
     /// <summary>
-    /// At the wall the spell strikes the castle. Elsewhere it hastes the first ally that can take
-    /// it, or else heals one; the allies are looked up again as the spell goes off.
+    /// Hastes the first ally that can take it, or else heals one; the allies are looked up again as
+    /// the spell goes off.
     /// </summary>
-    private void CastSpell()
+    protected override void CastOnBattlefield()
     {
-        if (InRangeOfTarget())
-        {
-            InflictDamageOntoCastle(castingDamage);
-        }
-        else if (CanBuffEnemy(Buffs.Hasted))
+        if (CanBuffEnemy(Buffs.Hasted))
         {
             hasteTarget.AddBuff(Buffs.Hasted);
         }
         else if (CanBuffEnemy(Buffs.Regeneration))
         {
             regenerationTarget.AddBuff(Buffs.Regeneration);
-        }
-    }
-
-    protected override void Dying()
-    {
-        base.Dying();
-        BaDataGameInfo.Start("Guest");
-        BaDataGameInfo.SkeletonsKilled++;
-        BaDataGameInfo.MageSkeletonsKilled++;
-        BaDataGameInfo.Stop();
-        SwapState(enemyBaseDyingState);
-    }
-
-    /// <summary>
-    /// A mage that survives a hit flinches and then flees for a few seconds.
-    /// </summary>
-    protected override void HandleHealthAndDeath(ref float damage, ref ArrowData arrowData)
-    {
-        Health -= damage;
-        if (Health <= 0.0f)
-        {
-            Dying();
-        }
-        else if (arrowData.Debuff != Debuffs.Stunned)
-        {
-            SwapState(enemyMageHitState);
-        }
-    }
-
-    protected override void HandleDamage(ref float damage, ref ArrowData arrowData)
-    {
-        if (arrowData.DamageType == DamageType.Arcane)
-        {
-            damage *= 0.5f;
-        }
-    }
-
-    /// <summary>
-    /// Plays the cast and lets the spell go as it ends. Walking then resumes, which at the wall
-    /// leads straight into the next cast.
-    /// </summary>
-    private class MageCastState : CastingState
-    {
-        private BaEnchantedSkeletonFsm mageFsm;
-
-        public MageCastState(LgFsm parent)
-            : base(parent)
-        {
-            mageFsm = (BaEnchantedSkeletonFsm)parent;
-            castAnimationToPlay = mageFsm.myCastAnimation;
-        }
-
-        public override void EnterState()
-        {
-            mageFsm.an.Play(castAnimationToPlay);
-            base.EnterState();
-        }
-
-        public override void AnimationComplete(bool bWIllLoop)
-        {
-            mageFsm.CastSpell();
-            mageFsm.SwapWalkingState();
         }
     }
 }

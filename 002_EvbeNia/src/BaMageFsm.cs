@@ -15,6 +15,7 @@ public class BaMageFsm : BaEnemyFsm
     protected CastingState castingState;
     protected EnemyMageFleeingState enemyMageFleeingState;
     protected EnemyMageHitState enemyMageHitState;
+    protected MageCastState mageCastState;
 
     protected float castingDamage;
 
@@ -153,9 +154,104 @@ public class BaMageFsm : BaEnemyFsm
 
         return canDoBuff;
     }
+
+    public override void ReachedCastleWall()
+    {
+        base.ReachedCastleWall();
+        SwapState(mageCastState);
+    }
+
+    protected override void InflictDamageOntoCastle(float damage)
+    {
+        BaLevelFsm.DamageCastle(damage);
+    }
+
+    /// <summary>
+    /// At the wall the spell strikes the castle; elsewhere it is the mage's own battlefield spell.
+    /// </summary>
+    private void CastSpell()
+    {
+        if (InRangeOfTarget())
+        {
+            InflictDamageOntoCastle(castingDamage);
+        }
+        else
+        {
+            CastOnBattlefield();
+        }
+    }
+
+    protected virtual void CastOnBattlefield()
+    {
+    }
+
+    protected override void Dying()
+    {
+        base.Dying();
+        BaDataGameInfo.Start("Guest");
+        BaDataGameInfo.SkeletonsKilled++;
+        BaDataGameInfo.MageSkeletonsKilled++;
+        BaDataGameInfo.Stop();
+        SwapState(enemyBaseDyingState);
+    }
+
+    /// <summary>
+    /// A mage that survives a hit flinches and then flees for a few seconds.
+    /// </summary>
+    protected override void HandleHealthAndDeath(ref float damage, ref ArrowData arrowData)
+    {
+        Health -= damage;
+        if (Health <= 0.0f)
+        {
+            Dying();
+        }
+        else if (arrowData.Debuff != Debuffs.Stunned)
+        {
+            SwapState(enemyMageHitState);
+        }
+    }
+
+    /// <summary>
+    /// Arcane magic does half damage.
+    /// </summary>
+    protected override void HandleDamage(ref float damage, ref ArrowData arrowData)
+    {
+        if (arrowData.DamageType == DamageType.Arcane)
+        {
+            damage *= 0.5f;
+        }
+    }
 #endregion
 
 #region States
+    /// <summary>
+    /// Plays the cast and lets the spell go as it ends. Walking then resumes, which at the wall
+    /// leads straight into the next cast.
+    /// </summary>
+    protected class MageCastState : CastingState
+    {
+        private BaMageFsm mageFsm;
+
+        public MageCastState(LgFsm parent)
+            : base(parent)
+        {
+            mageFsm = (BaMageFsm)parent;
+            castAnimationToPlay = mageFsm.myCastAnimation;
+        }
+
+        public override void EnterState()
+        {
+            mageFsm.an.Play(castAnimationToPlay);
+            base.EnterState();
+        }
+
+        public override void AnimationComplete(bool bWIllLoop)
+        {
+            mageFsm.CastSpell();
+            mageFsm.SwapWalkingState();
+        }
+    }
+
     protected class CastingState : AnimationListenerState
     {
         private BaMageFsm mainFsm;

@@ -7,8 +7,6 @@ using EvbeNia.FsmManagement;
 /// </summary>
 public class BaMageSkeletonFsm : BaMageFsm
 {
-    private MageCastState mageCastState;
-
     public BaMageSkeletonFsm()
         : base("MageFsm")
     {
@@ -45,96 +43,18 @@ public class BaMageSkeletonFsm : BaMageFsm
         }
     }
 
-    public override void ReachedCastleWall()
-    {
-        base.ReachedCastleWall();
-        SwapState(mageCastState);
-    }
-
-    protected override void InflictDamageOntoCastle(float damage)
-    {
-        BaLevelFsm.DamageCastle(damage);
-    }
-
     /// <summary>
-    /// At the wall the spell strikes the castle. Elsewhere it raises a shield or a cloud, picked at
-    /// random while both are free.
+    /// Raises a shield or a cloud, picked at random while both are free.
     /// </summary>
-    private void CastSpell()
+    protected override void CastOnBattlefield()
     {
-        if (InRangeOfTarget())
-        {
-            InflictDamageOntoCastle(castingDamage);
-        }
-        else if (BaLevelFsm.ShouldSpawnShield() && (!BaLevelFsm.ShouldSpawnCloud() || LgBaseClass.RandomInt(0, 1) == 0))
+        if (BaLevelFsm.ShouldSpawnShield() && (!BaLevelFsm.ShouldSpawnCloud() || LgBaseClass.RandomInt(0, 1) == 0))
         {
             BaLevelFsm.SpawnShield();
         }
         else
         {
             BaLevelFsm.SpawnCloudOfDespair();
-        }
-    }
-
-    protected override void Dying()
-    {
-        base.Dying();
-        BaDataGameInfo.Start("Guest");
-        BaDataGameInfo.SkeletonsKilled++;
-        BaDataGameInfo.MageSkeletonsKilled++;
-        BaDataGameInfo.Stop();
-        SwapState(enemyBaseDyingState);
-    }
-
-    /// <summary>
-    /// A mage that survives a hit flinches and then flees for a few seconds.
-    /// </summary>
-    protected override void HandleHealthAndDeath(ref float damage, ref ArrowData arrowData)
-    {
-        Health -= damage;
-        if (Health <= 0.0f)
-        {
-            Dying();
-        }
-        else if (arrowData.Debuff != Debuffs.Stunned)
-        {
-            SwapState(enemyMageHitState);
-        }
-    }
-
-    protected override void HandleDamage(ref float damage, ref ArrowData arrowData)
-    {
-        if (arrowData.DamageType == DamageType.Arcane)
-        {
-            damage *= 0.5f;
-        }
-    }
-
-    /// <summary>
-    /// Plays the cast and lets the spell go as it ends. Walking then resumes, which at the wall
-    /// leads straight into the next cast.
-    /// </summary>
-    private class MageCastState : CastingState
-    {
-        private BaMageSkeletonFsm mageFsm;
-
-        public MageCastState(LgFsm parent)
-            : base(parent)
-        {
-            mageFsm = (BaMageSkeletonFsm)parent;
-            castAnimationToPlay = mageFsm.myCastAnimation;
-        }
-
-        public override void EnterState()
-        {
-            mageFsm.an.Play(castAnimationToPlay);
-            base.EnterState();
-        }
-
-        public override void AnimationComplete(bool bWIllLoop)
-        {
-            mageFsm.CastSpell();
-            mageFsm.SwapWalkingState();
         }
     }
 }
