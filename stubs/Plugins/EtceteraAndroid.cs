@@ -16,11 +16,6 @@ public static class EtceteraAndroid
 	public static bool spinner;
 	public static readonly List<(string header, string message, long millisecondsUntilDisplay)> notifications = new List<(string, string, long)>();
 
-	/// <summary>
-	/// Pages, composers and review prompts opened and not yet closed.
-	/// </summary>
-	internal static int showing;
-
 	public static bool isAvailable()
 	{
 		return Application.platform == RuntimePlatform.Android;
@@ -28,7 +23,7 @@ public static class EtceteraAndroid
 
 	public static bool isShowing()
 	{
-		return showing > 0;
+		return EtceteraAndroidManager.AnyOpen();
 	}
 
 	public static void showAlert(string title, string message, string button)

@@ -1,6 +1,6 @@
 // Stands in for the Etcetera plugin's message receiver (native Android). The pages, composers and review prompts that
-// EtceteraAndroid opens are closed by the player on the next frame: here they leave EtceteraAndroid's open screens and
-// their closed event is raised.
+// EtceteraAndroid opens stay open here until the player closes them on the next frame, when their closed event is
+// raised.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,8 +19,15 @@ public class EtceteraAndroidManager : MonoBehaviour
 
 	static void Shown(Action closed)
 	{
-		EtceteraAndroid.showing++;
-		closings.Enqueue(new KeyValuePair<float, Action>(Time.time, () => { EtceteraAndroid.showing--; closed(); }));
+		closings.Enqueue(new KeyValuePair<float, Action>(Time.time, closed));
+	}
+
+	/// <summary>
+	/// Whether a page, composer or review prompt is open: its closing has not been raised yet.
+	/// </summary>
+	internal static bool AnyOpen()
+	{
+		return closings.Count > 0;
 	}
 
 	internal static void WebPageShown()
