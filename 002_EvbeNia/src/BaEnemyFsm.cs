@@ -917,22 +917,27 @@ public abstract class BaEnemyFsm : LgFsm
 		if (am != null )
 		{
 			am.ReturnTicket();
+			am = null;
 		}
 		if (slowEffect != null )
 		{
 			slowEffect.ReturnTicket();
+			slowEffect = null;
 		}
 		if (stunEffect != null )
 		{
 			stunEffect.ReturnTicket();
+			stunEffect = null;
 		}
 		if (hasteEffect != null )
 		{
 			hasteEffect.ReturnTicket();
+			hasteEffect = null;
 		}
 		if (regenerationEffect != null )
 		{
 			regenerationEffect.ReturnTicket();
+			regenerationEffect = null;
 		}
 		// The lists are emptied so no buff or debuff keeps ticking after death; the tickets are
 		// returned above.
@@ -1526,6 +1531,7 @@ public abstract class BaEnemyFsm : LgFsm
             if ( mainFsm.stunEffect != null )
             {
                 mainFsm.stunEffect.ReturnTicket();
+                mainFsm.stunEffect = null;
             }
 			base.ExitState();
 		}
