@@ -39,10 +39,12 @@ public class BaExperience
         // Reads only, unlike HandleExperienceGain, which also saves the result.
         bool willLevelUp = false;
         
+        BaDataPlayer.Start("Guest");
         currentExperience = BaDataPlayer.Experience;
         currentLevel = BaDataPlayer.Level;
         
         int levelReg = GetCurrentLevelReq();
+        BaDataPlayer.Stop();
         
         int newExperience = currentExperience + Mathf.RoundToInt(experienceGained);
         if (newExperience >= levelReg)
