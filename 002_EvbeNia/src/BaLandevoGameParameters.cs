@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using EvbeNia.ExternalIntegration.LandevoResources;
 
@@ -105,9 +106,9 @@ public class BaLandevoGameParameters : BaW3Instance
 
 		foreach(ItemAttribute attr in hp.Attributes) {
 			EvbeNia.LgBaseClass.DebugLog("enemystats Attribute: " + attr.Name + " -" + attr.Value + "-");
-			// float.TryParse follows the current culture, so a value like ".5" can parse
-			// differently depending on device locale.
-			if(float.TryParse(attr.Value,out tempFloat)) {
+			// Values are parsed with the invariant culture, so a value like ".5" parses the same
+			// on every device locale.
+			if(float.TryParse(attr.Value,NumberStyles.Float | NumberStyles.AllowThousands,CultureInfo.InvariantCulture,out tempFloat)) {
 				EvbeNia.LgBaseClass.DebugLog("Adding " + attr.Name + " as a number");
 				returnDictionary.Add(attr.Name,tempFloat);
 			}

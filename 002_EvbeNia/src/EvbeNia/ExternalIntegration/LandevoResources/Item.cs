@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using EvbeNia.LGJSON;
 using System;
+using System.Globalization;
 
 namespace EvbeNia.ExternalIntegration.LandevoResources {
 	/// <summary>
@@ -270,17 +271,17 @@ namespace EvbeNia.ExternalIntegration.LandevoResources {
 					if(typeof(T) == typeof(string)) {
 						value = (T) (object)jo.str;
 					} else if(typeof(T) == typeof(short)) {
-						// Parse uses the current culture, so a decimal string such as "1.5" can
-						// read differently where the comma is the decimal separator.
+						// Decimal strings such as "1.5" are parsed with the invariant culture, so
+						// they read the same where the comma is the decimal separator.
 						value = (T) (object) (short)(short.Parse(jo.str));
 					} else if(typeof(T) == typeof(int)) {
 						value = (T) (object) (int)(int.Parse(jo.str));
 					} else if(typeof(T) == typeof(long)) {
 						value = (T) (object) (long)(long.Parse(jo.str));
 					} else if(typeof(T) == typeof(float)) {
-						value = (T) (object) (float)(float.Parse(jo.str));
+						value = (T) (object) (float)(float.Parse(jo.str, CultureInfo.InvariantCulture));
 					} else if(typeof(T) == typeof(double)) {
-						value = (T) (object) (double)(double.Parse(jo.str));
+						value = (T) (object) (double)(double.Parse(jo.str, CultureInfo.InvariantCulture));
 					} else if(typeof(T) == typeof(bool)) {
 						value = (T) (object) (bool)(bool.Parse(jo.str));
 					} else {
