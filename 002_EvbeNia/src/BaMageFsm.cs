@@ -407,11 +407,12 @@ public class BaMageFsm : BaEnemyFsm
         {
             deltaTime += GetDeltaTime();
 
-            // The swap happens mid-update, so the translate and flip below still run once more in
-            // this frame.
+            // The swap happens mid-update, so the update ends there and the translate and flip
+            // below are skipped.
             if (deltaTime >= timeToFlee)
             {
                 mainFsm.SwapWalkingState();
+                return;
             }
 
             //Fleeing at 2x walking speed
