@@ -284,10 +284,21 @@ public class BaParticlePoolFsm : LgFsm
             // Index 0 is the oldest because reused particles are always re-added at the end.
             BaParticleInstance inUseParticle = activeParticles[0];
             activeParticles.RemoveAt(0);
+            BaParticleTicket holdingTicket = FindAttachedTicket(inUseParticle);
+            if (holdingTicket != null)
+            {
+                holdingTicket.TakeParticle();
+                particleNeeded = true;
+            }
             inUseParticle.Stop();
             inUseParticle.SetWorldPosition(worldPosition);
             inUseParticle.Play();
             activeParticles.Add(inUseParticle);
+        }
+
+        if (IsNullState())
+        {
+            SwapState(runningState);
         }
     }
     
@@ -361,13 +372,17 @@ public class BaParticlePoolFsm : LgFsm
         
         // When sharing is off and the old holder is visible, nothing changes hands. The particle
         // still moves to the back of the list, and the new ticket stays without a particle.
-        if (takeFromVisible || (!theOldTicket.IsVisible()))
+        if (theOldTicket == null || takeFromVisible || (!theOldTicket.IsVisible()))
         {
-            theOldTicket.TakeParticle();
-            // The old ticket is now without a particle, so the next update looks for a replacement
-            // for it.
-            particleNeeded = true;
+            if (theOldTicket != null)
+            {
+                theOldTicket.TakeParticle();
+                // The old ticket is now without a particle, so the next update looks for a replacement
+                // for it.
+                particleNeeded = true;
+            }
             ticket.GiveParticle(particle);
+            particle.Play();
         }
         
         activeParticles.Add(particle);
@@ -446,7 +461,7 @@ public class BaParticlePoolFsm : LgFsm
                     // activeParticles.
                     for( int i = mainFsm.activeParticles.Count -1; i >= 0; i--)
                     {
-                        if (!mainFsm.activeParticles[i].StillEmitting())
+                        if (!mainFsm.activeParticles[i].StillEmitting() && mainFsm.FindAttachedTicket(mainFsm.activeParticles[i]) == null)
                         {
                             mainFsm.ReturnParticleToAvailablePool(mainFsm.activeParticles[i]);
                         }
