@@ -301,19 +301,19 @@ public class BaPopupDialogueFsm : LgPersistentFsm {
 		}
 		
 		/// <summary>
-		/// This disables only the element that matches currentPopupType. A popup of a different
-		/// type that is still enabled stays on screen.
+		/// This disables every popup element made so far, so a popup replaced by one of another
+		/// type does not stay on screen; EnterState then enables the current one.
 		/// </summary>
 		public override void ExitState() {
 			LgiGUIManager.onlyInstance.RemoveListener( this );
 
-			if( mainFsm.currentPopupType == PopupType.System )
+			if( mainFsm.systemPopupElement != null )
 				mainFsm.systemPopupElement.setEnabled( false );
 			
-			if( mainFsm.currentPopupType == PopupType.SmallCharacter )
+			if( mainFsm.smallCharacterPopupElement != null )
 				mainFsm.smallCharacterPopupElement.setEnabled( false );
 			
-			if( mainFsm.currentPopupType == PopupType.LargeCharacter )
+			if( mainFsm.bigCharacterPopupElement != null )
 				mainFsm.bigCharacterPopupElement.setEnabled( false );
 		}
 		
