@@ -113,13 +113,13 @@ public class BaPowerUpScreenFsm : LgFsm {
 		//Gather access to the rest of towers, turn off default states.
 		GameObject recruitsList = LgiGUIManager.GetElement<iGUI.iGUIContainer>("RecruitsList").gameObject;
 		GameObject[] towerSlots = LgBaseClass.FindGameObjectChildrenByNameAsArray( recruitsList, "ctn_Tower" );
-		towers = towerSlots;
-		// Each slot is moved into the array index given by its container order. Locking, however,
-		// uses the position i in the found list, not the order value. For example, with
-		// towersUnlocked 2, the found entries at positions 2 and 3 show the locked image.
+		towers = new GameObject[ towerSlots.Length ];
+		// Each slot is moved into the array index given by its container order, and locking uses
+		// that order too. For example, with towersUnlocked 2, the slots of order 2 and 3 show the
+		// locked image.
 		for( int i = 0; i < towerSlots.Length; i++ ) {
 			towers[ towerSlots[i].GetComponent<iGUI.iGUIContainer>().order ] = towerSlots[i];
-			if( i >= towersUnlocked ) {
+			if( towerSlots[i].GetComponent<iGUI.iGUIContainer>().order >= towersUnlocked ) {
 				LgiGUIManager.GetElement<iGUI.iGUIImage>( "img_Unlocked", towerSlots[i].GetComponent<iGUI.iGUIContainer>() ).setEnabled( false );
 				LgiGUIManager.GetElement<iGUI.iGUIImage>( "img_Locked", towerSlots[i].GetComponent<iGUI.iGUIContainer>() ).setEnabled( true );
 			}

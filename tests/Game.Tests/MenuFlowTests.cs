@@ -18,7 +18,8 @@ public class MenuFlowTests : GameTest
             "Container:RecruitsList;Button:DebugMenu;Image:InspectorImage;Window:InspectPowerUpPopup;LgiGUICustomElement:btn_Recruit,btn_Continue");
         iGUIContainer recruits = E<iGUIContainer>("RecruitsList");
         Build(recruits, "Container:ctn_Tower,ctn_Tower");
-        recruits.items[1].setOrder(1);
+        // The first slot found is the second in order.
+        recruits.items[0].setOrder(1);
         recruits.items.ForEach(tower => Build((iGUIContainer)tower, "Image:img_Unlocked,img_Locked"));
         // The power-up's image is a grandchild of its list item, which a recruit moves from the list into a tower.
         iGUIContainer powerUp = SmartObject("PowerUp", "Label:lbl_Name,lbl_Type,lbl_Price;Container:ctn_Frame");
@@ -57,6 +58,8 @@ public class MenuFlowTests : GameTest
         iGUIContainer recruits = E<iGUIContainer>("RecruitsList");
         Build(recruits, "Container:ctn_Tower,ctn_Tower,ctn_Tower,ctn_Tower");
         recruits.items.ForEach(tower => Build((iGUIContainer)tower, "Image:img_Unlocked,img_Locked"));
+        // The slots' orders run opposite to the order in which they are found.
+        recruits.items.Select((tower, found) => (tower, found)).ToList().ForEach(slot => slot.tower.setOrder(3 - slot.found));
         Build(E<iGUIContainer>("ctn_Frame", SmartObject("PowerUp", "Label:lbl_Name,lbl_Type,lbl_Price;Container:ctn_Frame")), "Image:img_Image");
         GameHarness.Frames(2);
         Assert.True(InState(BaPowerUpScreenFsm.onlyInstance, "SelectPowerUpsState"));
