@@ -185,8 +185,7 @@ namespace EvbeNia.DataManagement
 					}
 					else
                     {
-						branchJson.Clear();
-						branchJson = Branches[branchName];
+						Branches[branchName] = branchJson;
                     }
                 }
 			}
