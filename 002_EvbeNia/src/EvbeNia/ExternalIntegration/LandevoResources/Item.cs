@@ -260,7 +260,7 @@ namespace EvbeNia.ExternalIntegration.LandevoResources {
 
 				case JSONObject.Type.NUMBER:
 					// cast to double then convert to T's type
-					if(IsNumericType(value)) {
+					if(value != null && IsNumericType(value)) {
 						// Convert.ChangeType rounds to the nearest value, so 2.7 read as int gives
 						// 3. A number outside T's range throws OverflowException.
 						value = (T)Convert.ChangeType(jo.n, typeof(T));
