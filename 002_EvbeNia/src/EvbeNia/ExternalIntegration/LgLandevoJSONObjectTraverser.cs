@@ -151,6 +151,9 @@ namespace EvbeNia.ExternalIntegration {
 			double d = 0.0;
 			JSONObject desc = GetObjectAtRelativePath(strPath);
 			DebugAssert(desc != null, "Got a null result in GetDoubleAtRelativePath! Error message: " + TraverseErrorMessage);
+			if(desc == null) {
+				return d;
+			}
 
 			// A NUMBER endpoint is read directly, and an OBJECT is read through its "value" key.
 			// An object without a numeric "value" yields 0 and does not set TraverseError.
@@ -178,6 +181,9 @@ namespace EvbeNia.ExternalIntegration {
 			string s = null;
 			JSONObject desc = GetObjectAtRelativePath(strPath);
 			DebugAssert(desc != null, "Got a null result in GetStringAtRelativePath! Error message: " + TraverseErrorMessage);
+			if(desc == null) {
+				return s;
+			}
 
 			if(desc.type == JSONObject.Type.STRING) {
 				s = desc.str;
@@ -203,6 +209,9 @@ namespace EvbeNia.ExternalIntegration {
 			bool b = false;
 			JSONObject desc = GetObjectAtRelativePath(strPath);
 			DebugAssert(desc != null, "Got a null result in GetBoolAtRelativePath! Error message: " + TraverseErrorMessage);
+			if(desc == null) {
+				return b;
+			}
 
 			if(desc.type == JSONObject.Type.BOOL) {
 				b = desc.b;
@@ -228,6 +237,9 @@ namespace EvbeNia.ExternalIntegration {
 			ArrayList jos = null;
 			JSONObject desc = GetObjectAtRelativePath(strPath);
 			DebugAssert(desc != null, "Got a null result in GetArrayAtRelativePath! Error message: " + TraverseErrorMessage);
+			if(desc == null) {
+				return jos;
+			}
 
 			if(desc.type == JSONObject.Type.ARRAY) {
 				jos = desc.list;
@@ -249,7 +261,14 @@ namespace EvbeNia.ExternalIntegration {
 			for(int i=path.Length-1; i >= 0; i--) {
 				pathStack.Push(path[i]);
 			}
-			return GetRObject(jsonObject);
+			JSONObject retVal = GetRObject(jsonObject);
+			// Segments left over from a scalar endpoint or a miss are dropped.
+			pathStack.Clear();
+			if(retVal != null) {
+				TraverseError = false;
+				TraverseErrorMessage = string.Empty;
+			}
+			return retVal;
 		}
 
 		public JSONObject GetObjectAtAbsolutePath(string strPath) {
@@ -326,12 +345,13 @@ namespace EvbeNia.ExternalIntegration {
 			}
 
 			if(retVal == null) {
-				// On a miss, the rest of the path is popped into the message, which empties the
-				// stack.
+				// On a miss, the rest of the path is copied into the message and the segment is
+				// pushed back, so the stack is as it was on entry.
 				string errString = "Couldn't finish traverse, lost at: " + s;
-				while(pathStack.Count > 0) {
-					errString += "/" + pathStack.Pop();
+				foreach(string seg in pathStack) {
+					errString += "/" + seg;
 				}
+				pathStack.Push(s);
 				TraverseError = true;
 				TraverseErrorMessage = errString;
 			}
@@ -357,11 +377,11 @@ namespace EvbeNia.ExternalIntegration {
 					}
 					break;
 				case JSONObject.Type.BOOL:
-					return obj;
+					return null;
 				case JSONObject.Type.NULL:
 					return null;
 				case JSONObject.Type.NUMBER:
-					return obj;
+					return null;
 				case JSONObject.Type.OBJECT:
 					for(int i=0; i<obj.keys.Count;i++) {
 						if(name.ToLower() == obj.keys[i].ToString().ToLower()) {
@@ -382,7 +402,7 @@ namespace EvbeNia.ExternalIntegration {
 					}
 					break;
 				case JSONObject.Type.STRING:
-					return obj;
+					return null;
 				default:
 					break;
 			}
