@@ -256,10 +256,10 @@ namespace EvbeNia.ExternalIntegration
 			user = Regex.Replace(user, @"([\s]+)", string.Empty);
 			password = Regex.Replace(password, @"([\s]+)", string.Empty);
 
-			// These keys are added to the caller's dictionary, so it is changed, and Add throws if
-			// it already has "username" or "password".
-			keyValues.Add("username",user);
-			keyValues.Add("password",password);
+			// These keys are set in the caller's dictionary, so it is changed, and any existing
+			// "username" or "password" entry is replaced.
+			keyValues["username"] = user;
+			keyValues["password"] = password;
 
 			custHeaders.Clear();
 			if(userSession != null && userSession.Length > 1)
@@ -568,10 +568,9 @@ namespace EvbeNia.ExternalIntegration
 					
 					foreach(string cookie in cookies)
 					{
-						// Splitting on '=' yields name and value at indexes 0 and 1; a cookie
-						// whose value contains '=' produces more parts, but only the first two are
-						// ever used.
-						string[] data = cookie.Split('=');
+						// Splitting on the first '=' yields name and value at indexes 0 and 1; a
+						// value that contains '=' stays whole.
+						string[] data = cookie.Split(new char[]{'='}, 2);
 						if(data[0] != null)
 						{
 							// The cookie list is searched in order, and the first name containing
@@ -582,10 +581,8 @@ namespace EvbeNia.ExternalIntegration
 								//we have them
 								if(userSession != null)
 								{
-									// Clearing the array keeps its length, so later checks of
-									// Length > 1 still pass and null entries get written into the
-									// Cookie header.
-									System.Array.Clear(userSession,0,userSession.Length);
+									// Dropping the array makes later checks see no stored session.
+									userSession = null;
 								}
 								
 								DebugLog("Logged Out");
