@@ -82,7 +82,7 @@ namespace EvbeNia.FileIO
 		{
 			// Rows are buffered instead of written so the trailing comma of the last row can be
 			// trimmed at the end.
-			RectArrayEntries += "\t\tnew Rect(" + r.xMin + "f," + r.yMin + "f," + r.width + "f," + r.height + "f),\n";      
+			RectArrayEntries += "\t\tnew Rect(" + r.xMin.ToString(System.Globalization.CultureInfo.InvariantCulture) + "f," + r.yMin.ToString(System.Globalization.CultureInfo.InvariantCulture) + "f," + r.width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "f," + r.height.ToString(System.Globalization.CultureInfo.InvariantCulture) + "f),\n";      
 		}			
 		
 		public void WriteStaticRectArrayEnd()
