@@ -352,8 +352,9 @@ namespace EvbeNia.FsmManagement
 		#region override Base Object
 		public override void Destroy()
 		{
-			// Leaves the manager's listener list before the base object is destroyed.
+			// Leaves the manager's listener and fixed-update lists before the base object is destroyed.
 			Stop();
+			LgFsmManager.onlyInstance.RemoveFixedUpdateFsm(this);
 			base.Destroy();
 		}
 		#endregion
