@@ -160,12 +160,12 @@ namespace EvbeNia.FsmManagement
 		public override void DoOnApplicationLoadScene()
 		{
 			// Casts each listener to the persistent type; a listener that is not an
-			// LgPersistentFsm makes this cast throw rather than yield null.
+			// LgPersistentFsm yields null and is skipped.
 			object[] fsms = eventListeners.GetElementArray();
 			for (int i = 0; i < fsms.Length; ++i)
 			{
 				// if it's not persistent, let it abort because scene will reload
-				LgPersistentFsm pFsm = (LgPersistentFsm)fsms[i];
+				LgPersistentFsm pFsm = fsms[i] as LgPersistentFsm;
 				if (pFsm != null) // is it persistent?
 				{
 					if (eventListeners.Contains(pFsm) == true) // only if name has changed will it be in listener array
