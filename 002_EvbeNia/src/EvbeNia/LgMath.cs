@@ -72,8 +72,8 @@ namespace EvbeNia{
    public static System.Collections.ArrayList RandomElementsFromSet(System.Collections.ArrayList sourceSet, int ammount )
    {
       System.Collections.ArrayList set = new System.Collections.ArrayList();
-      // This is the caller's list, not a copy, so every chosen element is removed from sourceSet.
-      System.Collections.ArrayList theObjectStack = sourceSet;
+      // This is a copy of the caller's list, so chosen elements are removed only from the copy.
+      System.Collections.ArrayList theObjectStack = new System.Collections.ArrayList(sourceSet);
       
       if( ammount > theObjectStack.Count )
          return set;
