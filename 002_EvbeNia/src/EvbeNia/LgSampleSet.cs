@@ -78,9 +78,9 @@ public class LgSampleSet: LgBaseClass{
 	
 	public Vector2 GetAverageSampleDelta(){	
 		
-		// The loop's deltas sum to last minus first, so with this term the result is twice that
-		// span divided by the count; for samples (0,0),(1,0),(2,0) it gives (1.33,0).
-		Vector2 ret = samples[ samples.Length - 1 ] - samples[0];
+		// The loop's deltas sum to last minus first, so the result is that span divided by
+		// the count; for samples (0,0),(1,0),(2,0) it gives (0.67,0).
+		Vector2 ret = Vector2.zero;
 
 		for (int i = 1; i < samples.Length; i++){
 			ret += samples[i] - samples[i-1];
