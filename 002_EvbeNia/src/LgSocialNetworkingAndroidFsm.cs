@@ -167,6 +167,8 @@ public class LgSocialNetworkingAndroidFsm : LgSocialNetworkingApiHandlerFsm {
                 // Pass event upwards via delegate chain
                 LgSocialNetworking.onlyInstance.FireLoginFailed();
 
+                nextState = null;
+
                 SwapState ( readyState );
 
         }
@@ -395,6 +397,11 @@ public class LgSocialNetworkingAndroidFsm : LgSocialNetworkingApiHandlerFsm {
 
                 public override void ShowPostMessageDialogue() {
 
+                        LgSocialNetworkingAndroidFsm.PostState.link = string.Empty;
+                        LgSocialNetworkingAndroidFsm.PostState.linkName = string.Empty;
+                        LgSocialNetworkingAndroidFsm.PostState.linkToImage = string.Empty;
+                        LgSocialNetworkingAndroidFsm.PostState.caption = string.Empty;
+
                         if ( !AndroidFacebookBinding.isSessionValid() ) {
                                 // No valid session: queue the post and log in first. The chain is
                                 // LoginState, then GraphRequestState, then PostState via
@@ -485,6 +492,8 @@ public class LgSocialNetworkingAndroidFsm : LgSocialNetworkingApiHandlerFsm {
 
                         LgBaseClass.DebugLog( "EnterState() : LgSocialNetworkingAndroidFsm - LoginState" );
 
+                        timeOut = 0;
+
                         // Clears nextState when it points at this state, so the state is not
                         // entered a second time after the detour.
                         if( mainFsm.nextState == mainFsm.loginState ) {
@@ -556,6 +565,8 @@ public class LgSocialNetworkingAndroidFsm : LgSocialNetworkingApiHandlerFsm {
 
                         LgBaseClass.DebugLog( "EnterState() : LgSocialNetworkingAndroidFsm - PostState" );
 
+                        timeOut = 0;
+
                         if( mainFsm.nextState == mainFsm.postState ) {
                                 mainFsm.nextState = null;
                         }
@@ -612,6 +623,8 @@ public class LgSocialNetworkingAndroidFsm : LgSocialNetworkingApiHandlerFsm {
                         base.EnterState();
 
                         LgBaseClass.DebugLog( "EnterState() : LgSocialNetworkingAndroidFsm - GraphRequestState" );
+
+                        timeOut = 0;
 
                         if( mainFsm.nextState == mainFsm.graphRequestState ) {
                                 mainFsm.nextState = null;
