@@ -132,6 +132,24 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void SkeletonThatDiedPoisonedShowsThePoisonCloudAgainWhenReusedAndPoisoned()
+    {
+        BaEnemyFsm hammer = SpawnHammer(200f);
+        Hit(hammer, 0f, DamageType.Normal, Debuffs.Poisoned);
+        Hit(hammer, 30f, DamageType.Normal, Debuffs.None);
+        Assert.True(GameHarness.RunUntil(() => BaEnemySpawnerFsm.GetSpawnCount() == 0, 60));
+
+        BaEnemySpawnerFsm.ManuallySpawnEnemyTut();
+        Assert.True(GameHarness.RunUntil(() => BaEnemySpawnerFsm.GetSpawnCount() > 0, 30));
+        Assert.Same(hammer, BaEnemySpawnerFsm.onlyInstance.GetActiveEnemies()[0]);
+        Hit(hammer, 0f, DamageType.Normal, Debuffs.Poisoned);
+        GameHarness.Frames(2);
+
+        // The poison pool's particle rides above the skeleton, playing.
+        Assert.Contains(hammer.MyGameObject.GetComponentsInChildren<ParticleSystem>(), ps => ps.IsAlive(false));
+    }
+
+    [Fact]
     public void SkeletonKilledDuringItsHitFlinchDiesInsteadOfWalkingOn()
     {
         BaEnemyFsm hammer = SpawnHammer(200f);
