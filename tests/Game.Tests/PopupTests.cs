@@ -83,4 +83,22 @@ public class PopupTests : GameTest
         GameHarness.Frames(1);
         Assert.False(popup.enabled);
     }
+
+    [Fact]
+    public void SystemPopupOverATutorialPopupLeavesNeitherOnScreenOnceAnswered()
+    {
+        OpenBareScene();
+        BaPopupDialogueFsm.DisplayTutorialPopup(PopupCharacter.Wizard, SmallPopupAlignment.Bottom, "Tap", false);
+        GameHarness.Frames(1);
+        iGUIElement tutorial = LgiGUIManager.GetElement<iGUIContainer>("iGUITutorialPopup(Clone)");
+        Assert.True(tutorial.enabled);
+
+        BaPopupDialogueFsm.DisplayPopup("Title", "Body");
+        GameHarness.Frames(1);
+        iGUIElement popup = LgiGUIManager.GetElement<iGUIContainer>("iGUIPopup(Clone)");
+        GameHarness.Click(In<LgiGUICustomElement>(popup, "btn_OkButton"));
+        Assert.Equal(BaPopupDialogueFsm.PopupReturnValue.OkHit, BaPopupDialogueFsm.QueryPopup());
+        Assert.False(popup.enabled);
+        Assert.False(tutorial.enabled);
+    }
 }
