@@ -2,6 +2,7 @@
 // catalogues read through LgLandevoJSONObjectTraverser and LandevoResources.Item.
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Threading;
 using EvbeNia;
@@ -83,6 +84,24 @@ public class LandevoTests : GameTest
         Assert.Null(tree.GetObjectAtRelativePath("Arrows/Bolts/Quantity"));
         Assert.True(tree.TraverseError);
         Assert.StartsWith("Couldn't finish traverse, lost at: ", tree.TraverseErrorMessage);
+    }
+
+    [Fact]
+    public void PlayerInASegmentWithNoItemOfItsOwnGetsTheVersionsParameters()
+    {
+        GameHarness.Boot();
+        // The segment the constructor reads from PlayerPrefs' "BaUserSegment"; ver1.0 has no "segVIP" item.
+        FieldInfo segment = typeof(BaLandevoGameParameters).GetField("userSegment", BindingFlags.NonPublic | BindingFlags.Instance);
+        segment.SetValue(BaLandevoGameParameters.OnlyInstance, "segVIP");
+        try
+        {
+            Assert.Equal(700f, BaLandevoGameParameters.Get<float>("PlayerLevelXpReqBase"));
+            Assert.Equal(5, BaLandevoGameParameters.Get<int>("LoyaltyPrizeCount"));
+        }
+        finally
+        {
+            segment.SetValue(BaLandevoGameParameters.OnlyInstance, string.Empty);
+        }
     }
 
     [Fact]
