@@ -1,4 +1,4 @@
-// Job 29 and the enemy rules: walking to the wall, castle damage, resistances, debuffs, knockback, death and the
+// The enemy rules: walking to the wall, castle damage, resistances, debuffs, knockback, death and the
 // return to the pool.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 40 and 41: the Landevo Games-Platform API (session, store tree, tracking) against the stand-in server, and the
+// The Landevo Games-Platform API (session, store tree, tracking) against the stand-in server, and the
 // catalogues read through LgLandevoJSONObjectTraverser and LandevoResources.Item.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 36: experience and levels (BaExperience), and the prizes drawn at a stage's end (BaStageRewardList,
+// Experience and levels (BaExperience), and the prizes drawn at a stage's end (BaStageRewardList,
 // BaFinalReward, BaCollectables, BaPrizeTier).
 using System;
 using System.Linq;

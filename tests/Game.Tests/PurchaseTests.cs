@@ -1,4 +1,4 @@
-// Job 39 (in-app purchase): the coin store's purchase through LgPurchaseManager, LgPurchasingAndroidFsm and the
+// In-app purchase: the coin store's purchase through LgPurchaseManager, LgPurchasingAndroidFsm and the
 // billing stand-in, answered to BaPersistentFsm's idle state, which credits the offer's BaDataIAB record.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 45-47: Facebook (LgSocialNetworking), the Landevo offer wall's balance (LgLandevoPublisherManager) and the
+// Facebook (LgSocialNetworking), the Landevo offer wall's balance (LgLandevoPublisherManager) and the
 // Etcetera native dialogs (LgEtceteraWrapper), through their Android FSMs and the plugin stand-ins.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 27, 28, 33, 34 and 35: a stage from BaMainGameFsm.Start to its end. StartLevel builds the objects of the
+// A stage from BaMainGameFsm.Start to its end. StartLevel builds the objects of the
 // Level scene (its file is not in the repository) and is shared with EnemyTests and WeaponTests.
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The store's jobs, and the scene helpers the other screen tests share.
+/// The store's screens and flows, and the scene helpers the other screen tests share.
 /// </summary>
 public class StoreTests : GameTest
 {

@@ -1,4 +1,4 @@
-// Jobs 30, 31 and 32: the player's weapons fired by a tap, area effects, and what an arrow strikes by the name of
+// The player's weapons fired by a tap, area effects, and what an arrow strikes by the name of
 // what it meets.
 using System;
 using EvbeNia.UI;

@@ -1,4 +1,4 @@
-// Jobs 42-44: the server message (LgOnlineManager), StackMob's user calls (StackMobRequest) and MixPanel tracking
+// The server message (LgOnlineManager), StackMob's user calls (StackMobRequest) and MixPanel tracking
 // (BaPersistentFsm.TrackGameEvent), all through LgWebManager against the stand-in server.
 using System;
 using System.Collections.Generic;
