@@ -52,17 +52,17 @@ public class EnemyPool<enemyFsm> where enemyFsm : BaEnemyFsm, new()
                 newEnemy.transform.localPosition = prefab.transform.localPosition;
                 newEnemy.transform.localRotation = prefab.transform.localRotation;
                 newEnemy.transform.localScale = prefab.transform.localScale;
-                enemyFsm retVal = new enemyFsm();
-                pool.Push(retVal);
-                retVal.Start(newEnemy);                
+                enemyFsm copyFsm = new enemyFsm();
+                pool.Push(copyFsm);
+                copyFsm.Start(newEnemy);                
             }
 
             //Add prefab to pool
-            enemyFsm retVal2 = new enemyFsm();
+            enemyFsm prefabFsm = new enemyFsm();
 			// The prefab is pushed last, so it sits on top of the stack and is the first instance
 			// handed out by Spawn.
-			pool.Push(retVal2);
-            retVal2.Start(prefab);
+			pool.Push(prefabFsm);
+            prefabFsm.Start(prefab);
         }
 
         //generate gameObject queue and add all gameObjects to it, start all Fsm's

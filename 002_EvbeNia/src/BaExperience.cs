@@ -43,11 +43,11 @@ public class BaExperience
         currentExperience = BaDataPlayer.Experience;
         currentLevel = BaDataPlayer.Level;
         
-        int levelReg = GetCurrentLevelReq();
+        int levelReq = GetCurrentLevelReq();
         BaDataPlayer.Stop();
         
         int newExperience = currentExperience + Mathf.RoundToInt(experienceGained);
-        if (newExperience >= levelReg)
+        if (newExperience >= levelReq)
         {
             willLevelUp = true;
         }
@@ -107,7 +107,6 @@ public class BaExperience
         currentLevel = BaDataPlayer.Level;
         // Requirement = floor(base * e^(rate * level)). For example, with base 100, rate 0.5 and
         // level 2, this gives floor(100 * 2.718) = 271.
-        int xpReg = Mathf.FloorToInt(PLAYER_LEVEL_XP_REQ_BASE * Mathf.Pow(2.718281828459f, PLAYER_LEVEL_XP_REQ_RATE * currentLevel));
-        return xpReg;
+        return Mathf.FloorToInt(PLAYER_LEVEL_XP_REQ_BASE * Mathf.Pow(2.718281828459f, PLAYER_LEVEL_XP_REQ_RATE * currentLevel));
     }
 }

@@ -76,16 +76,15 @@ public class BaMageFsm : BaEnemyFsm
             switch (buff)
             {
                 case Buffs.Hasted:
-                    // Despite the name, true here means the enemy can still receive haste. Each
-                    // check below can only turn it false.
-                    bool hasEnemyGotThisBuff = true;
+                    // Each check below can only turn it false.
+                    bool canReceiveHaste = true;
 
                     Buffs[] buffs = enemy.MyBuffs;
                     for (int j = 0; j < buffs.Length; ++j)
                     {
                         if (buffs[j] == Buffs.Hasted)
                         {
-                            hasEnemyGotThisBuff = false;
+                            canReceiveHaste = false;
                         }
                     }
 
@@ -95,34 +94,34 @@ public class BaMageFsm : BaEnemyFsm
                     {
                         if (debuffs[j] == Debuffs.Slowed)
                         {
-                            hasEnemyGotThisBuff = false;
+                            canReceiveHaste = false;
                         }
                     }
 
                     // These two types never receive haste.
                     if (enemy.type == BaNewEnemyType.BlackMageSkeleton || enemy.type == BaNewEnemyType.TrollBoss)
                     {
-                        hasEnemyGotThisBuff = false;
+                        canReceiveHaste = false;
                     }
 
-                    if (hasEnemyGotThisBuff)
+                    if (canReceiveHaste)
                     {
                         hasteTarget = enemy;
                     }
 
-                    canDoBuff = hasEnemyGotThisBuff;
+                    canDoBuff = canReceiveHaste;
                     break;
                 case Buffs.Regeneration:
-                    // Same rule as haste: true means eligible. Already regenerating, slowed,
+                    // Same rule as haste. Already regenerating, slowed,
                     // WhiteMageSkeleton and TrollBoss enemies are skipped.
-                    bool noEffectOnEnemy = true;
+                    bool canReceiveRegeneration = true;
 
                     Buffs[] hotBuffs = enemy.MyBuffs;
                     for (int j = 0; j < hotBuffs.Length; ++j)
                     {
                         if (hotBuffs[j] == Buffs.Regeneration)
                         {
-                            noEffectOnEnemy = false;
+                            canReceiveRegeneration = false;
                         }
                     }
 
@@ -131,23 +130,23 @@ public class BaMageFsm : BaEnemyFsm
                     {
                         if (hotDebuffs[j] == Debuffs.Slowed)
                         {
-                            noEffectOnEnemy = false;
+                            canReceiveRegeneration = false;
                         }
                     }
 
                     if (enemy.type == BaNewEnemyType.WhiteMageSkeleton || enemy.type == BaNewEnemyType.TrollBoss)
                     {
-                        noEffectOnEnemy = false;
+                        canReceiveRegeneration = false;
                     }
 
-                    if (noEffectOnEnemy)
+                    if (canReceiveRegeneration)
                     {
                         regenerationTarget = enemy;
                     }
 
                     // The last enemy examined sets the result. Because the loop breaks right after
                     // a true result, any true value ends the search.
-                    canDoBuff = noEffectOnEnemy;
+                    canDoBuff = canReceiveRegeneration;
                     break;
             }
         }

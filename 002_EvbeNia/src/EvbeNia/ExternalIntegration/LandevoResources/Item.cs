@@ -134,17 +134,17 @@ namespace EvbeNia.ExternalIntegration.LandevoResources {
 			// Returns false and leaves value at default(T) when no attribute matches. A found
 			// attribute whose Value cannot become T still returns true, with default(T).
 			value = default(T);
-			bool buts = false;
+			bool found = false;
 			JSONObject loa = GetObjectPortal("Attributes"); //list of attributes
 			DebugAssert(loa != null, "We have an item with no 'Attributes'! Cannot get attribute " + name +"'s value!");
 
 			JSONObject jo = GetObjectPortal(name, loa);
 			if(jo != null) {
 				value = GetValueInObject<T>("Value", jo);
-				buts = true;
+				found = true;
 			}
 
-			return buts;
+			return found;
 		}
 
 		/// <summary>
