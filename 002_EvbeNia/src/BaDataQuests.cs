@@ -285,7 +285,7 @@ public sealed class BaDataQuests : LgBaseClass {
 							DebugLog("Quest level requirement: " + item.GetAttributeValue<int>("LevelUnlocked"), "BaDataQuests");
 							// quest requirements
 							
-                            string[] qreqs = (string[]) item.GetAttributeValueArray<string>("RequiredQuests");
+                            string[] qreqs = item.GetAttributeValueArray<string>("RequiredQuests");
 							// With no listed prereqs lastReq stays false even when the level is
 							// high enough.
 							if (qreqs.Length > 0) {

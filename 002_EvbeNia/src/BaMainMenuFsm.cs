@@ -89,7 +89,7 @@ public class BaMainMenuFsm : LgFsm, IMessageHandler
         bool choseAvatar = BaDataPlayer.ChoseAvatar;
         BaDataPlayer.Stop();
 
-        ((iGUIButton)LgiGUIManager.GetElement<iGUIButton>("DebugMenu")).setEnabled( false );
+        LgiGUIManager.GetElement<iGUIButton>("DebugMenu").setEnabled( false );
 
         if (!choseAvatar)
         {

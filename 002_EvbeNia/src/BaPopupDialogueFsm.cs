@@ -131,7 +131,7 @@ public class BaPopupDialogueFsm : LgPersistentFsm {
 	
 		okButton.setEnabled( true );
 		if( okText == null ) {
-			okText = BaGameStrings.GetString("GenericDialog:Acknowledge") as string;
+			okText = BaGameStrings.GetString("GenericDialog:Acknowledge");
 		}
 		okButton.label.text = okText;
 		okButton.clickCallback = LgiGUIManager.CustomElementDispatchEvent_Click;
@@ -192,7 +192,7 @@ public class BaPopupDialogueFsm : LgPersistentFsm {
 		}
 		
 		if( okText == null ) {
-			okText = BaGameStrings.GetString("GenericDialog:Acknowledge") as string;
+			okText = BaGameStrings.GetString("GenericDialog:Acknowledge");
 		}
 		okButton.label.text = okText;
 		okButton.clickCallback = LgiGUIManager.CustomElementDispatchEvent_Click;

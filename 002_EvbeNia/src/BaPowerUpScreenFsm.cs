@@ -67,7 +67,7 @@ public class BaPowerUpScreenFsm : LgFsm {
 		// The equipped array is created only when no saved copy exists. It is filled with the
 		// "None" sentinel, which FindEmptyRecruitSlot and GetTotalPrice treat as an empty slot.
 		if( !BaDataPowerups.ContainsObject("EquippedPowerUps") ) {
-			BaDataPowerups.equippedPowerUps.ResetArrayToNewCapacity( (int)BaLandevoGameParameters.Get<int>( "MaxPowerUpsEquipped" ) ); //Make sure it is full before using it.
+			BaDataPowerups.equippedPowerUps.ResetArrayToNewCapacity( BaLandevoGameParameters.Get<int>( "MaxPowerUpsEquipped" ) ); //Make sure it is full before using it.
 			int MAX_SIZE = BaLandevoGameParameters.Get<int>( "MaxPowerUpsEquipped" );
 			LgBaseClass.DebugLog( "Max Size" + MAX_SIZE );
 			for( int i = 0; i < MAX_SIZE; i++ ) {
@@ -107,7 +107,7 @@ public class BaPowerUpScreenFsm : LgFsm {
 				LgiGUIManager.GetElement<iGUI.iGUIImage>("img_Image", element).image = texture;
 			}
 
-			((iGUI.iGUIElement)LgiGUIManager.GetElement<iGUI.iGUIImage>("img_Image", element )).userData = powerUp.Name;
+			LgiGUIManager.GetElement<iGUI.iGUIImage>("img_Image", element ).userData = powerUp.Name;
         }
 
 		//Gather access to the rest of towers, turn off default states.

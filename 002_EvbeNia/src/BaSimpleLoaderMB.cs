@@ -34,7 +34,7 @@ public class BaSimpleLoaderMB : MonoBehaviour
 	{
 		// Called before the loading root is enabled and the level load begins.
 		BaLgCoreLoader.GuiDynamicRes();
-		((iGUIRoot)GameObject.Find("iGUI LoadingRoot").GetComponent<iGUIRoot>()).enabled = true;
+		GameObject.Find("iGUI LoadingRoot").GetComponent<iGUIRoot>().enabled = true;
 		Application.LoadLevelAdditiveAsync("Level");
 		
 		startButton = GameObject.Find("2-btn_StartButton").GetComponent<LgiGUICustomElement>();

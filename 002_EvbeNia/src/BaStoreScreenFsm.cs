@@ -370,7 +370,7 @@ public class BaStoreScreenFsm : LgFsm
         // the buy handler.
         if (consumable == null)
         {
-            consumable = (iGUIContainer)LgiGUIManager.AddSmartObject("Consumable", consumableParent, (int)0);
+            consumable = (iGUIContainer)LgiGUIManager.AddSmartObject("Consumable", consumableParent, 0);
             consumable.name = BaDataConsumables.Name;
 
             LgiGUIManager.GetElement<iGUILabel>("ConsumableName", consumable).label.text = landevoConsumable.Name + " (" + BaDataConsumables.Count + ")";
@@ -448,7 +448,7 @@ public class BaStoreScreenFsm : LgFsm
         iGUIContainer upgrade = guiElement;
         if (upgrade == null)
         {
-            upgrade = (iGUIContainer)LgiGUIManager.AddSmartObject("Upgrade", upgradeParent, (int)0);
+            upgrade = (iGUIContainer)LgiGUIManager.AddSmartObject("Upgrade", upgradeParent, 0);
             upgrade.name = BaDataUpgrade.Name;
         }
 
@@ -958,7 +958,7 @@ public class BaStoreScreenFsm : LgFsm
                     iGUILabel diamondLabel = LgiGUIManager.GetElement<iGUILabel>("lbl_Diamond", progressElement);
 
                     // Check if it is built, if so go forward with finding a new upgrades build phases
-                    if (SetConstructionInfo((string)progressElement.name, constructionBar, timeLabel, speedupButton, diamondLabel))
+                    if (SetConstructionInfo(progressElement.name, constructionBar, timeLabel, speedupButton, diamondLabel))
                     {
                         // The row's phase is advanced before it is rebuilt, so CreateUpgradeSO
                         // draws the new phase.

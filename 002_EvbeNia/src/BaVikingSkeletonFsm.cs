@@ -45,7 +45,7 @@ public class BaVikingSkeletonFsm : BaMeleeFsm {
 		// Both current and original values are reset on each spawn so buffs or slows from a
 		// previous life do not carry over.
 		Speed = originalSpeed = 2.75f;
-		Health = originalHealth = (float)BaStaticArgs.VIKING_HEALTH; 
+		Health = originalHealth = BaStaticArgs.VIKING_HEALTH; 
         meleeDamage = 7.5f;
 		myGameObject.transform.position = BaLevelFsm.FarSpawnLocation;
         // A negative timer keeps the regeneration buff from ticking until something sets it.

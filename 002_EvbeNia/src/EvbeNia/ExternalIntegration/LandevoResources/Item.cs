@@ -271,19 +271,19 @@ namespace EvbeNia.ExternalIntegration.LandevoResources {
 					if(typeof(T) == typeof(string)) {
 						value = (T) (object)jo.str;
 					} else if(typeof(T) == typeof(short)) {
+						value = (T) (object) short.Parse(jo.str);
+					} else if(typeof(T) == typeof(int)) {
+						value = (T) (object) int.Parse(jo.str);
+					} else if(typeof(T) == typeof(long)) {
+						value = (T) (object) long.Parse(jo.str);
+					} else if(typeof(T) == typeof(float)) {
 						// Decimal strings such as "1.5" are parsed with the invariant culture, so
 						// they read the same where the comma is the decimal separator.
-						value = (T) (object) (short)(short.Parse(jo.str));
-					} else if(typeof(T) == typeof(int)) {
-						value = (T) (object) (int)(int.Parse(jo.str));
-					} else if(typeof(T) == typeof(long)) {
-						value = (T) (object) (long)(long.Parse(jo.str));
-					} else if(typeof(T) == typeof(float)) {
-						value = (T) (object) (float)(float.Parse(jo.str, CultureInfo.InvariantCulture));
+						value = (T) (object) float.Parse(jo.str, CultureInfo.InvariantCulture);
 					} else if(typeof(T) == typeof(double)) {
-						value = (T) (object) (double)(double.Parse(jo.str, CultureInfo.InvariantCulture));
+						value = (T) (object) double.Parse(jo.str, CultureInfo.InvariantCulture);
 					} else if(typeof(T) == typeof(bool)) {
-						value = (T) (object) (bool)(bool.Parse(jo.str));
+						value = (T) (object) bool.Parse(jo.str);
 					} else {
 							DebugAssert(false, "Could not find a type for " + typeof(T).ToString());
 					}
