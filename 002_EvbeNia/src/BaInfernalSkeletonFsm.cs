@@ -283,7 +283,7 @@ public class BaInfernalSkeletonFsm : BaMissleFsm
             // Eases height toward the last sampled path height: each frame keeps 90% of the
             // current y and adds 10% of newPosition.y, so a 1.0 gap shrinks to 0.9, then 0.81, and
             // so on.
-            mainFsm.MyGameObject.transform.position = new Vector3(mainFsm.MyGameObject.transform.position.x, mainFsm.MyGameObject.transform.position.y * .9f + newPosition.y * .100000024f, mainFsm.MyGameObject.transform.position.z);
+            mainFsm.MyGameObject.transform.position = new Vector3(mainFsm.MyGameObject.transform.position.x, mainFsm.MyGameObject.transform.position.y * skeletonLerpRate + newPosition.y * (1f - skeletonLerpRate), mainFsm.MyGameObject.transform.position.z);
 
             // Path height is sampled only every 0.25 s; the sample also snaps y to the path at
             // once, and the easing above smooths the frames between samples.

@@ -182,10 +182,10 @@ public class BaShieldBearerSkeletonFsm : BaMeleeFsm {
 			// Eases height toward the last sampled path height: each frame keeps 90% of the
 			// current y and adds 10% of newPosition.y. Example: y 2.0 with path 1.0 gives 1.9.
 			// Until the first sample, newPosition is zero, so y drifts toward 0.
-			mainFsm.MyGameObject.transform.position = new Vector3(mainFsm.MyGameObject.transform.position.x, mainFsm.MyGameObject.transform.position.y * 0.9f + newPosition.y * (1.0f - 0.9f), mainFsm.MyGameObject.transform.position.z);
+			mainFsm.MyGameObject.transform.position = new Vector3(mainFsm.MyGameObject.transform.position.x, mainFsm.MyGameObject.transform.position.y * skeletonLerpRate + newPosition.y * (1.0f - skeletonLerpRate), mainFsm.MyGameObject.transform.position.z);
 
 			// Path height and the wall-range check are sampled only every 0.25 s, not every frame.
-			// Between samples, line 167 smooths y.
+			// Between samples, the easing above smooths y.
 			if(physicsDelay > 0.25)
 			{
 				physicsDelay = 0f;

@@ -334,7 +334,7 @@ public class LgPurchasingAndroidFsm : LgPurchasingApiHandlerFsm
             base.EnterState();
             LgBaseClass.DebugLog("EnterState() : LgPurchasingAndroidFsm - WaitForInitState");
             purchaseResponseTimer = 0f;
-            maxResponseWaitTime = 60f;
+            maxResponseWaitTime = RESPONSE_TIMEOUT_DELAY;
         }
     }
     
