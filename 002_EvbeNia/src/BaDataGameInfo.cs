@@ -23,8 +23,8 @@ public sealed class BaDataGameInfo : LgBaseClass {
 	public static int GetObjectCount() { return Accessor.Count(); }
 	public static bool ContainsObject(string name) { return Accessor.Contains(name); }
 	public static void RemoveAll() { Accessor.Clear(); }
-	private static void Set<T>(string p, T value) { Accessor.Set<T>(p, value); }
-	private static T Get<T>(string p,T p_2) { return Accessor.Get<T>(p, p_2); }
+	private static void Set<T>(string name, T value) { Accessor.Set<T>(name, value); }
+	private static T Get<T>(string name,T defaultValue) { return Accessor.Get<T>(name, defaultValue); }
 	
 	public static void Initialize() {
 	}

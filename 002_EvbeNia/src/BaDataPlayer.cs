@@ -58,26 +58,26 @@ public sealed class BaDataPlayer : LgBaseClass
     Accessor.Clear();
   }
 
-  private static void Set<T1>(string p, T1 value)
+  private static void Set<T1>(string name, T1 value)
   {
-    Accessor.Set(p, value);
+    Accessor.Set(name, value);
   }
 
   /// <summary>
-  /// p_2 is the default returned when the key holds no value.
+  /// defaultValue is the default returned when the key holds no value.
   /// </summary>
-  private static T1 Get<T1>(string p, T1 p_2)
+  private static T1 Get<T1>(string name, T1 defaultValue)
   {
-    return Accessor.Get(p, p_2);
+    return Accessor.Get(name, defaultValue);
   }
 
   /// <summary>
-  /// p_2 is the default for each element and p_3 is the array length, so CastleHealthStatus holds 4
+  /// defaultValue is the default for each element and initialCapacity is the array length, so CastleHealthStatus holds 4
   /// flags that start as false.
   /// </summary>
-  private static LgRuntimeArray<T1> GetArray<T1>(string p, T1 p_2, int p_3)
+  private static LgRuntimeArray<T1> GetArray<T1>(string name, T1 defaultValue, int initialCapacity)
   {
-    return Accessor.GetArray(p, p_2, p_3);
+    return Accessor.GetArray(name, defaultValue, initialCapacity);
   }
 
   public static void Initialize()

@@ -56,24 +56,24 @@ namespace EvbeNia {
    Accessor.Clear();
   }
    
-  private static void Set<T1>(string p, T1 value){ 
-    Accessor.Set<T1>( p, value );
+  private static void Set<T1>(string name, T1 value){ 
+    Accessor.Set<T1>( name, value );
   }
 
   /// <summary>
   /// The second argument is the value returned when the field is absent for the current instance.
   /// </summary>
-  private static T1 Get<T1>(string p, T1 p_2){
-    return Accessor.Get<T1>(p, p_2);
+  private static T1 Get<T1>(string name, T1 defaultValue){
+    return Accessor.Get<T1>(name, defaultValue);
   }
   
   /// <summary>
   /// Arguments are the array name, the default for each slot, and the slot count used only when the
   /// array is first created.
   /// </summary>
-  private static EvbeNia.DataManagement.LgRuntimeArray<T1> GetArray<T1>(string p, T1 p_2, int p_3){
+  private static EvbeNia.DataManagement.LgRuntimeArray<T1> GetArray<T1>(string name, T1 defaultValue, int initialCapacity){
     
-    return Accessor.GetArray<T1>(p, p_2, p_3);
+    return Accessor.GetArray<T1>(name, defaultValue, initialCapacity);
   }
 
   public static void Initialize() {

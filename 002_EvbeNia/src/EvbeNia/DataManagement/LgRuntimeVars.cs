@@ -981,17 +981,17 @@ namespace EvbeNia.DataManagement
 		#endregion
 
 		#region Public Testing Functions
-		internal void TestAddStringValueToNode(string p, string p_2)
+		internal void TestAddStringValueToNode(string nodeName, string value)
 		{
-			JSONObject node = BFS_FindObjectWithName(p, Root);
-			DebugAssert(p != null, "Could not find node p in TestAddStringValueToNode. p: " + p);
-			node.str = p_2;
+			JSONObject node = BFS_FindObjectWithName(nodeName, Root);
+			DebugAssert(nodeName != null, "Could not find node p in TestAddStringValueToNode. p: " + nodeName);
+			node.str = value;
 		}
 
-		internal string TestGetStringValueOfNode(string p)
+		internal string TestGetStringValueOfNode(string nodeName)
 		{
-			JSONObject node = BFS_FindObjectWithName(p, Root);
-			DebugAssert(p != null, "Could not find node p in TestGetStringValueOfNode. p: " + p);
+			JSONObject node = BFS_FindObjectWithName(nodeName, Root);
+			DebugAssert(nodeName != null, "Could not find node p in TestGetStringValueOfNode. p: " + nodeName);
 			return node.str;
 		}
 
@@ -1018,44 +1018,44 @@ namespace EvbeNia.DataManagement
 			return BFS_FindObjectWithName(name, Root);
 		}
 
-		internal void TestRemoveBranch(string p)
+		internal void TestRemoveBranch(string branchName)
 		{
-			JSONObject node = BFS_FindObjectWithName(p, Root);
-			DebugAssert(p != null, "Could not find node p in TestRemoveBranch. p: " + p);
+			JSONObject node = BFS_FindObjectWithName(branchName, Root);
+			DebugAssert(branchName != null, "Could not find node p in TestRemoveBranch. p: " + branchName);
 			JSONObject parent = node.parent;
-			DebugAssert(parent != null, "Could not find the parent of node p in TestRemoveBranch. p: " + p);
+			DebugAssert(parent != null, "Could not find the parent of node p in TestRemoveBranch. p: " + branchName);
 			int key = -1;
 			// There is no break, so the last exact-case key match wins.
 			for (int i = 0; i < parent.keys.Count; i++)
 			{
-				if (parent.keys[i].ToString() == p)
+				if (parent.keys[i].ToString() == branchName)
 				{
 					key = i;
 				}
 			}
-			DebugAssert(key != -1, "Did not find the corresponding index for node p: " + p);
+			DebugAssert(key != -1, "Did not find the corresponding index for node p: " + branchName);
 			parent.keys.RemoveAt(key);
 			parent.list.RemoveAt(key);
 		}
 
-		internal void TestAddObjectToBranch(string p, JSONObject jSONObject)
+		internal void TestAddObjectToBranch(string branchName, JSONObject jSONObject)
 		{
-			JSONObject node = BFS_FindObjectWithName(p, Root);
-			DebugAssert(node != null, "Could not find branch p: " + p);
+			JSONObject node = BFS_FindObjectWithName(branchName, Root);
+			DebugAssert(node != null, "Could not find branch p: " + branchName);
 			node.list.Add(jSONObject);
 		}
 
-		internal void TestSetFieldInObjectOfBranch<T>(string p_2, string p, string p_3, T p_4)
+		internal void TestSetFieldInObjectOfBranch<T>(string branchName, string instanceName, string fieldName, T value)
 		{
-			Branch_SetFieldValueByName<T>(p_2, p_3, p, p_4);
+			Branch_SetFieldValueByName<T>(branchName, fieldName, instanceName, value);
 		}
 
-		internal T TestGetFieldValueInObjectOfBranch<T>(JSONObject Player, string p, string p_3)
+		internal T TestGetFieldValueInObjectOfBranch<T>(JSONObject Player, string instanceName, string fieldName)
 		{
 			T valueOut = default(T);
-			JSONObject AttributeObject = BFS_FindObjectWithName(p, Player);
-			DebugAssert(AttributeObject != null, "Could not find " + p + " (p) inside of the object we were looking at");
-			DebugAssert(TryGetFieldValueByNameInObject<T>(p_3, AttributeObject, ref valueOut), "Could not get the value " + p_3 + " out of " + p);
+			JSONObject AttributeObject = BFS_FindObjectWithName(instanceName, Player);
+			DebugAssert(AttributeObject != null, "Could not find " + instanceName + " (p) inside of the object we were looking at");
+			DebugAssert(TryGetFieldValueByNameInObject<T>(fieldName, AttributeObject, ref valueOut), "Could not get the value " + fieldName + " out of " + instanceName);
 			return valueOut;
 		}
 		#endregion
