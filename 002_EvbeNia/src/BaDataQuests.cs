@@ -537,7 +537,7 @@ public sealed class BaDataQuests : LgBaseClass {
 							LgBaseClass.DebugLog("Checking one (" + name + ") of many potential buidling reqs (" +
 								BaDataUpgrade.DisplayName + ") for quest " + DisplayName, "BaDataQuests");
 							// only set it to 1 if its built; 
-							if(BaDataUpgrade.BuildPhase == 4) {
+							if(BaDataUpgrade.BuildPhase == BaDataUpgrade.BUILT) {
 								retValue = "1";
 							}
 							BaDataUpgrade.Stop();
@@ -547,7 +547,7 @@ public sealed class BaDataQuests : LgBaseClass {
 						BaDataUpgrade.Start(tokens[1]);
 						LgBaseClass.DebugLog("Checking " + BaDataUpgrade.DisplayName + " to see if it has been build for quest " + DisplayName
 						                     + ". it has buildphase: " + BaDataUpgrade.BuildPhase, "BaDataQuests");
-						retValue = BaDataUpgrade.BuildPhase == 4 ? "1" : "0";
+						retValue = BaDataUpgrade.BuildPhase == BaDataUpgrade.BUILT ? "1" : "0";
 						BaDataUpgrade.Stop();
 					}
 				}

@@ -104,7 +104,7 @@ public sealed class BaDataUpgrade : LgBaseClass {
 	
 	
 	public static string DisplayName { get { return Get<string>("Display", "default"); } set {  Set<string>("Display", value); } }
-	public static int BuildPhase { get { return Get<int>("BuildPhase", 0); } set {  Set<int>("BuildPhase", value); } }
+	public static int BuildPhase { get { return Get<int>("BuildPhase", UNAVAILABLE); } set {  Set<int>("BuildPhase", value); } }
 	public static double BuildStartTime { get { return Get<double>("StartTime", 0); } set {  Set<double>("StartTime", value); } }
 	/// <summary>
 	/// Seconds since the build started; only meaningful while BuildStartTime is non-zero.
@@ -123,11 +123,11 @@ public sealed class BaDataUpgrade : LgBaseClass {
 			
 			// Phases 0 and 3 are recomputed from prereqs; 2, 1 and 4 are left as they are apart
 			// from finishing a timed build.
-			if( BuildPhase == 0 || BuildPhase == 3 ) {
+			if( BuildPhase == UNAVAILABLE || BuildPhase == LOCKED ) {
 				string reqString = upgrade.GetAttributeValue("Prereqs");
 				LgBaseClass.DebugAssert(reqString != null, "Got null for Prereqs for upgrade " + DisplayName);
 				if (reqString == "none" || reqString == string.Empty) {
-					BuildPhase = 2;
+					BuildPhase = AVAILABLE;
 				}
 				else {
 					bool available = true; bool locked = true;
@@ -147,9 +147,9 @@ public sealed class BaDataUpgrade : LgBaseClass {
 								Start(req);
 								// Any prereq not built blocks availability; one still at 0 or 3
 								// also blocks the locked state.
-								if(BuildPhase != 4) {
+								if(BuildPhase != BUILT) {
 									available = false;
-									if(BuildPhase == 0 || BuildPhase == 3) {
+									if(BuildPhase == UNAVAILABLE || BuildPhase == LOCKED) {
 										locked = false;
 									}
 									lockedRequirements += DisplayName + ",";
@@ -172,24 +172,24 @@ public sealed class BaDataUpgrade : LgBaseClass {
 					Start(upgradeName);
 	
 					if( available ) {
-						BuildPhase = 2;
+						BuildPhase = AVAILABLE;
 						HighlightFlag = true;
 					}
 					else if( locked ) {
-						BuildPhase = 3;
+						BuildPhase = LOCKED;
 						FinalBuildRequirement = lockedRequirements;
 					}
 					else {
-						BuildPhase = 0;
+						BuildPhase = UNAVAILABLE;
 					}
 				}
 			}
-			else if( BuildPhase == 1 && BuildStartTime != 0) {
+			else if( BuildPhase == BUILDING && BuildStartTime != 0) {
 				// TimeToBuild is parsed as seconds and compared against TimeElapsed.
 				double timeNeededToBuild = double.Parse( upgrade.GetAttributeValue("TimeToBuild") );
 				if( TimeElapsed >= timeNeededToBuild ) {
 					// done building
-					BuildPhase = 4;
+					BuildPhase = BUILT;
 					BuildStartTime = 0;
 					JustFinishedFlag = true;
 				}

@@ -302,7 +302,7 @@ public class BaDebugScreenFsm : LgFsm
           for (int i = 0; i < BaDataUpgrade.GetObjectCount(); i++)
           {
             BaDataUpgrade.Start( i );
-            BaDataUpgrade.BuildPhase = 4;
+            BaDataUpgrade.BuildPhase = BaDataUpgrade.BUILT;
             BaDataUpgrade.Stop();
           }
           debugOut.value = "Unlocked all upgrades";
@@ -530,7 +530,7 @@ public class BaDebugScreenFsm : LgFsm
       // Both calls run even when the weapon matched no case, in which case the keys are empty
       // strings.
       BaDataUpgrade.Start( upgradeType );
-      BaDataUpgrade.BuildPhase = 4;
+      BaDataUpgrade.BuildPhase = BaDataUpgrade.BUILT;
       BaDataUpgrade.Stop();
 
       BaDataConsumables.Start( consumableType );

@@ -693,7 +693,7 @@ public class BaPersistentFsm : LgPersistentFsm, ILgLandevoPublisherListener
             for (int i = 0; i < BaDataUpgrade.GetObjectCount(); i++)
             {
                 BaDataUpgrade.Start(i);
-                if (BaDataUpgrade.BuildPhase == 1) // active(build in progress)
+                if (BaDataUpgrade.BuildPhase == BaDataUpgrade.BUILDING) // active(build in progress)
                 {
                     upgrade = BaLandevoUpgrades.GetUpgrade(BaDataUpgrade.DisplayName);
                     minutes = (upgrade.GetAttributeValue<long>("TimeToBuild") - (long)BaDataUpgrade.TimeElapsed) * 1000;

@@ -40,19 +40,19 @@ public class BaPowerUpScreenFsm : LgFsm {
 		towersUnlocked = 1; //Unlocked by default
 		
 		BaDataUpgrade.Start( "525" ); //Second tower slot
-		if( BaDataUpgrade.BuildPhase == 4 ) {
+		if( BaDataUpgrade.BuildPhase == BaDataUpgrade.BUILT ) {
 			towersUnlocked += 1;
 		}
 		BaDataUpgrade.Stop();
 		//Third tower slot
 		BaDataUpgrade.Start( "537" ); 
-		if( BaDataUpgrade.BuildPhase == 4 ) {
+		if( BaDataUpgrade.BuildPhase == BaDataUpgrade.BUILT ) {
 			towersUnlocked += 1;
 		}
 		BaDataUpgrade.Stop();
 		//Fourth tower slot
 		BaDataUpgrade.Start( "548" ); 
-		if( BaDataUpgrade.BuildPhase == 4 ) {
+		if( BaDataUpgrade.BuildPhase == BaDataUpgrade.BUILT ) {
 			towersUnlocked += 1;
 		}
 		BaDataUpgrade.Stop();

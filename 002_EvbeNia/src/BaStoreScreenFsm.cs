@@ -352,7 +352,7 @@ public class BaStoreScreenFsm : LgFsm
         {
             BaDataUpgrade.Start(prereq);
 
-            if ( BaDataUpgrade.BuildPhase != 4 )
+            if ( BaDataUpgrade.BuildPhase != BaDataUpgrade.BUILT )
             {
                 result = false;
             }
@@ -471,7 +471,7 @@ public class BaStoreScreenFsm : LgFsm
 
         switch (BaDataUpgrade.BuildPhase)
         {
-            case 2:
+            case BaDataUpgrade.AVAILABLE:
                 // can build
                 buyButton.setEnabled(true);
                 buyButton.userData = upgrade.name;
@@ -486,7 +486,7 @@ public class BaStoreScreenFsm : LgFsm
                 SetLabelCosts(landevoUpgrade, upgrade);
                 construction.setEnabled(false);
                 break;
-            case 1:
+            case BaDataUpgrade.BUILDING:
                 // builiding
                 buyButton.setEnabled(true);
                 buyButton.userData = upgrade.name;
@@ -508,7 +508,7 @@ public class BaStoreScreenFsm : LgFsm
 				LgiGUIManager.GetElement<iGUILabel>("lbl_Diamond", upgrade).enabled = true;
                 construction.setEnabled(true);
                 break;
-            case 4:
+            case BaDataUpgrade.BUILT:
                 // built
                 buyButton.setEnabled(false);
                 upgradeImage.backgroundColor = Color.white;
@@ -520,7 +520,7 @@ public class BaStoreScreenFsm : LgFsm
                 costs.setEnabled(false);
                 construction.setEnabled(false);
                 break;
-            case 3:
+            case BaDataUpgrade.LOCKED:
                 // locked
                 buyButton.setEnabled(false);
                 buyButton.label.text = "BUILD";
@@ -535,7 +535,7 @@ public class BaStoreScreenFsm : LgFsm
                 SetLabelCosts(landevoUpgrade, upgrade);
                 construction.setEnabled(false);
                 break;
-            case 0:
+            case BaDataUpgrade.UNAVAILABLE:
                 // cannot build until requirements met     
                 upgrade.setEnabled(false);
                 break;
@@ -930,7 +930,7 @@ public class BaStoreScreenFsm : LgFsm
             for (int i = 0; i < BaDataUpgrade.GetObjectCount(); i++ )
             {
                 BaDataUpgrade.Start(i);
-                if (BaDataUpgrade.BuildPhase == 1)
+                if (BaDataUpgrade.BuildPhase == BaDataUpgrade.BUILDING)
                 {
                     progressUpdaterList.Add(LgiGUIManager.GetElement<iGUIContainer>(BaDataUpgrade.Name, upgradeParent));
                 }
@@ -1063,7 +1063,7 @@ public class BaStoreScreenFsm : LgFsm
 
                 switch (BaDataUpgrade.BuildPhase)
                 {
-                    case 1:
+                    case BaDataUpgrade.BUILDING:
                         // Instantly completes a build by charging diamond cost
                         int diamondCost = (int)this.mainFsm.CalculateDiamondCost(Double.Parse(upgrade.GetAttributeValue("TimeToBuild")) - BaDataUpgrade.TimeElapsed);
                         BaDataPlayer.Start("Guest");
@@ -1078,7 +1078,7 @@ public class BaStoreScreenFsm : LgFsm
 
                             // A sped-up build jumps straight to built (4). Its row goes on the
                             // removal list so the next timer tick stops updating it.
-                            BaDataUpgrade.BuildPhase = 4;
+                            BaDataUpgrade.BuildPhase = BaDataUpgrade.BUILT;
 
                             iGUIContainer progressElement = LgiGUIManager.GetElement<iGUIContainer>(BaDataUpgrade.Name, upgradeParent);
                             progressElement = this.mainFsm.CreateUpgradeSO(BaLandevoUpgrades.GetUpgrade(BaDataUpgrade.DisplayName), upgradeParent, progressElement);
@@ -1102,7 +1102,7 @@ public class BaStoreScreenFsm : LgFsm
                             this.popupMessageFlag = true;
                         }
                         break;
-                    case 2:
+                    case BaDataUpgrade.AVAILABLE:
                         // Starts a build by charging gold & stone costs
                         LgBaseClass.DebugLog("Bought " + upgradeName);
                         // The helper returns "true" when the player can afford the upgrade, and it
@@ -1115,7 +1115,7 @@ public class BaStoreScreenFsm : LgFsm
                             // The build start time is recorded in seconds since the epoch. The
                             // elapsed time compared with TimeToBuild is measured from this value.
                             BaDataUpgrade.BuildStartTime = LgBaseClass.GetSecondsFromEpoch();
-                            BaDataUpgrade.BuildPhase = 1;
+                            BaDataUpgrade.BuildPhase = BaDataUpgrade.BUILDING;
 
                             // make it go from the store into the progress list
                             {
@@ -1313,7 +1313,7 @@ public class BaStoreScreenFsm : LgFsm
             for (int i = 0; i < BaDataUpgrade.GetObjectCount(); i++)
             {
                 BaDataUpgrade.Start(i);
-                if (BaDataUpgrade.BuildPhase == 0 || BaDataUpgrade.BuildPhase == 3)
+                if (BaDataUpgrade.BuildPhase == BaDataUpgrade.UNAVAILABLE || BaDataUpgrade.BuildPhase == BaDataUpgrade.LOCKED)
                 {
                     lastBuildPhase = BaDataUpgrade.BuildPhase;
                     upgradeName = BaDataUpgrade.Name;
@@ -1326,7 +1326,7 @@ public class BaStoreScreenFsm : LgFsm
 
                     // Only rows that end up buildable (2) or locked (3) are rebuilt. A row still
                     // at phase 0 is left as it is.
-                    if(BaDataUpgrade.BuildPhase == 2 || BaDataUpgrade.BuildPhase == 3)
+                    if(BaDataUpgrade.BuildPhase == BaDataUpgrade.AVAILABLE || BaDataUpgrade.BuildPhase == BaDataUpgrade.LOCKED)
                     {
                         iGUIContainer upgradeSO = LgiGUIManager.TryGetElement<iGUIContainer>(BaDataUpgrade.Name, upgradeParent);
                         Item upgrade = BaLandevoUpgrades.GetUpgrade(BaDataUpgrade.DisplayName);
@@ -1417,7 +1417,7 @@ public class BaStoreScreenFsm : LgFsm
             {
                 BaDataUpgrade.Start(i);
 
-                if(BaDataUpgrade.BuildPhase != 0)
+                if(BaDataUpgrade.BuildPhase != BaDataUpgrade.UNAVAILABLE)
                 {
                     
                     iGUIContainer upgradeSO = LgiGUIManager.TryGetElement<iGUIContainer>(BaDataUpgrade.Name, this.upgradeParent);

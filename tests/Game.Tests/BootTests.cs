@@ -104,7 +104,7 @@ public class BootTests : GameTest
         int phase = BaDataUpgrade.BuildPhase;
         double started = BaDataUpgrade.BuildStartTime;
         string upgrade = BaDataUpgrade.DisplayName;
-        BaDataUpgrade.BuildPhase = 1;
+        BaDataUpgrade.BuildPhase = BaDataUpgrade.BUILDING;
         BaDataUpgrade.BuildStartTime = LgBaseClass.GetSecondsFromEpoch();
         BaDataUpgrade.Stop();
         string level = Application.loadedLevelName;

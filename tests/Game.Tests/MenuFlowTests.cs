@@ -12,7 +12,7 @@ public class MenuFlowTests : GameTest
     public void PowerUpScreenRecruitsAPowerUpAndPaysForItOnConfirm()
     {
         GameHarness.Boot();
-        new[] { "525", "537", "548" }.ToList().ForEach(tower => Building(tower, 0, 0));
+        new[] { "525", "537", "548" }.ToList().ForEach(tower => Building(tower, BaDataUpgrade.UNAVAILABLE, 0));
         SetPlayer(80, 0, 0);
         Scene("PowerUpScreen", "Label:lbl_TotalPrice,InspectorName,InspectorPrice,InspectorDescription;ListBox:PowerUpList;" +
             "Container:RecruitsList;Button:DebugMenu;Image:InspectorImage;Window:InspectPowerUpPopup;LgiGUICustomElement:btn_Recruit,btn_Continue");
@@ -92,7 +92,7 @@ public class MenuFlowTests : GameTest
         Assert.True(InState(debug, "UpgradesState"));
         Tap("UnlockAllUpgrades");
         Assert.Equal(99, FlameArrows());
-        Assert.Equal(new[] { 4, 4, 4 }, Phases("514", "552", "548"));
+        Assert.Equal(new[] { BaDataUpgrade.BUILT, BaDataUpgrade.BUILT, BaDataUpgrade.BUILT }, Phases("514", "552", "548"));
         ResetUpgrades();
 
         ShowTab(9);

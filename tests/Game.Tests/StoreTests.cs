@@ -152,7 +152,7 @@ public class StoreTests : GameTest
         for (int i = 0; i < BaDataUpgrade.GetObjectCount(); i++)
         {
             BaDataUpgrade.Start(i);
-            BaDataUpgrade.BuildPhase = 0;
+            BaDataUpgrade.BuildPhase = BaDataUpgrade.UNAVAILABLE;
             BaDataUpgrade.BuildStartTime = 0;
             BaDataUpgrade.JustFinishedFlag = false;
             BaDataUpgrade.Stop();
@@ -253,7 +253,7 @@ public class StoreTests : GameTest
 
         Tap(buy);
         Assert.Equal(new[] { 700, 4, 0 }, Currencies());
-        Assert.Equal(new[] { 1 }, Phases("514"));
+        Assert.Equal(new[] { BaDataUpgrade.BUILDING }, Phases("514"));
         BaDataUpgrade.Start("514");
         double started = BaDataUpgrade.BuildStartTime;
         BaDataUpgrade.Stop();
@@ -264,7 +264,7 @@ public class StoreTests : GameTest
         Assert.Equal("1", Text("lbl_Diamond", barracks));
 
         Tap(buy);
-        Assert.Equal(new[] { 1 }, Phases("514"));
+        Assert.Equal(new[] { BaDataUpgrade.BUILDING }, Phases("514"));
         Assert.Equal("Cannot Afford This Purchase", Text("lbl_Title"));
         Assert.Contains("Diamonds", Text("lbl_Content"));
         Tap("btn_CancelButton");
@@ -281,17 +281,17 @@ public class StoreTests : GameTest
     {
         GameHarness.Boot();
         ResetUpgrades();
-        Assert.Equal(new[] { 2, 3, 0 }, Phases("514", "531", "532"));
-        Building("514", 1, 30);
+        Assert.Equal(new[] { BaDataUpgrade.AVAILABLE, BaDataUpgrade.LOCKED, BaDataUpgrade.UNAVAILABLE }, Phases("514", "531", "532"));
+        Building("514", BaDataUpgrade.BUILDING, 30);
 
         OpenStore(0, "UpgradeStoreIdleState");
         GameHarness.Frames(40);
-        Assert.Equal(new[] { 1 }, Phases("514"));
+        Assert.Equal(new[] { BaDataUpgrade.BUILDING }, Phases("514"));
         Assert.Contains("00:00:", Text("CompletionTime", E<iGUIContainer>("514")));
 
-        Building("514", 1, 90);
+        Building("514", BaDataUpgrade.BUILDING, 90);
         GameHarness.Frames(40);
-        Assert.Equal(new[] { 4, 2, 3, 2, 3, 0 }, Phases("514", "531", "532", "525", "537", "548"));
+        Assert.Equal(new[] { BaDataUpgrade.BUILT, BaDataUpgrade.AVAILABLE, BaDataUpgrade.LOCKED, BaDataUpgrade.AVAILABLE, BaDataUpgrade.LOCKED, BaDataUpgrade.UNAVAILABLE }, Phases("514", "531", "532", "525", "537", "548"));
         Assert.True(BaDataUpgrade.CheckForNewlyFinishedUpgrade());
         Assert.True(E<iGUIContainer>("531").enabled);
     }
@@ -301,8 +301,8 @@ public class StoreTests : GameTest
     {
         GameHarness.Boot();
         ResetUpgrades();
-        Building("525", 1, 0.1);
-        Building("531", 1, 0.1);
+        Building("525", BaDataUpgrade.BUILDING, 0.1);
+        Building("531", BaDataUpgrade.BUILDING, 0.1);
 
         OpenStore(0, "UpgradeStoreIdleState");
         GameHarness.Frames(40);
