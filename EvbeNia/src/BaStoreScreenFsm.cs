@@ -760,9 +760,9 @@ public class BaStoreScreenFsm : LgFsm
 
                 // TryPurchase deducts the currencies when they are affordable and returns "true".
                 // Any other result means the purchase did not happen.
-                string canAffordPurchase = this.TryPurchase(BaDataConsumables.DisplayName);
+                string chargeResult = this.TryPurchase(BaDataConsumables.DisplayName);
 
-                if (canAffordPurchase == "true")
+                if (chargeResult == "true")
                 {
                     Item consumableItemThatWasBought = BaLandevoConsumables.GetConsumable(BaDataConsumables.DisplayName);
 
@@ -1109,8 +1109,8 @@ public class BaStoreScreenFsm : LgFsm
                         // has already deducted the currencies by then. Otherwise it returns a
                         // comma-separated list of the currencies that are short, which becomes the
                         // popup text.
-                        string canAffordPurchase = this.CanAffordPurchase();
-                        if (canAffordPurchase == "true")
+                        string chargeResult = this.TryPurchaseUpgrade();
+                        if (chargeResult == "true")
                         {
                             // The build start time is recorded in seconds since the epoch. The
                             // elapsed time compared with TimeToBuild is measured from this value.
@@ -1153,7 +1153,7 @@ public class BaStoreScreenFsm : LgFsm
                         }
                         else
                         {
-                            this.mainFsm.ShowCurrencyShortPopup(canAffordPurchase.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                            this.mainFsm.ShowCurrencyShortPopup(chargeResult.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
                             this.popupMessageFlag = true;
                         }
                         break;
@@ -1208,7 +1208,7 @@ public class BaStoreScreenFsm : LgFsm
             return true;
         }
 
-        private string CanAffordPurchase ()
+        private string TryPurchaseUpgrade ()
         {
             string unableReason = string.Empty;
 
