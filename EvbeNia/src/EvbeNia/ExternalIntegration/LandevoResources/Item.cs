@@ -153,7 +153,7 @@ namespace EvbeNia.ExternalIntegration.LandevoResources {
 		/// </summary>
 		public ItemCurrency? GetCurrency(string altID) {
 			ItemCurrency? ic = null;
-			double loc = -1;
+			double currencyId = -1;
 			double cost = 0;
 
 			JSONObject loa = GetObjectPortal("Attributes"); //list of attributes
@@ -165,9 +165,9 @@ namespace EvbeNia.ExternalIntegration.LandevoResources {
 						cost = GetValueInObject<double>("Value", cur);
 						// Id is read as double; JSON numbers reach T through Convert.ChangeType
 						// from the parsed number.
-						loc = GetValueInObject<double>("Id", cur);
+						currencyId = GetValueInObject<double>("Id", cur);
 						string sAltId = GetValueInObject<string>("AlternateId", cur);
-						ic = new ItemCurrency(loc, cost, sAltId);
+						ic = new ItemCurrency(currencyId, cost, sAltId);
 					}
 				}
 			}
