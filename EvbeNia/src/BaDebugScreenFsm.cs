@@ -663,11 +663,7 @@ public class BaDebugScreenFsm : LgFsm
     //-------------------------------------------------------
     public override bool iGUIClickEvent(iGUIElement caller)
     {
-      bool retVal = false;
-
-      retVal = mainFsm.TestExitButton(caller);
-      
-      return retVal;
+      return mainFsm.TestExitButton(caller);
     }//iGUIClickEvent
   }//TestsState
 

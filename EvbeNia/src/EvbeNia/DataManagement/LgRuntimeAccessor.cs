@@ -315,8 +315,7 @@ namespace EvbeNia.DataManagement{
 
   internal T1 Get<T1>(string varToGet, T1 defaultValue)
   {   
-   bool tempStart = true;
-   DebugAssert(StartedInstance == tempStart, "You didnt call start first." );
+   DebugAssert(StartedInstance, "You didnt call start first." );
    
     T1 returnVal = defaultValue;
     
@@ -341,8 +340,7 @@ namespace EvbeNia.DataManagement{
   }
   
   internal LgRuntimeArray<T> GetArray<T>(string arrayToGet, T defaultValues, int initialCapacity) {
-   bool tempStart = true;
-    DebugAssert(StartedInstance == tempStart, "You didnt call start first." );
+    DebugAssert(StartedInstance, "You didnt call start first." );
     
     // One-entry cache by name. ClearCurrentInstance resets the name, so switching instances never
     // returns another instance's array.
@@ -390,8 +388,7 @@ namespace EvbeNia.DataManagement{
   
   internal void Set<T1>(string varToSet, T1 value)
   {
-   bool tempStart = true;
-   DebugAssert(StartedInstance == tempStart, "You didnt call start first." );
+   DebugAssert(StartedInstance, "You didnt call start first." );
 
     
     // Index takes priority over name; SetInstance(string) leaves the index at -1 for an existing
@@ -427,8 +424,7 @@ namespace EvbeNia.DataManagement{
   /// </summary>
   internal void SetInstance(int index)
   {
-   bool tempStart = true;
-   DebugAssert(StartedInstance == tempStart, "You didnt call start first." );
+   DebugAssert(StartedInstance, "You didnt call start first." );
    
    ClearCurrentInstance();
     
@@ -456,8 +452,7 @@ namespace EvbeNia.DataManagement{
   // set internally to a default name.
   public string Name { 
       get {
-   bool tempStart = true;
-   DebugAssert(StartedInstance == tempStart, "You didnt call start first." );
+   DebugAssert(StartedInstance, "You didnt call start first." );
    
    if (InstanceName != string.Empty) {
     return InstanceName;
@@ -468,8 +463,7 @@ namespace EvbeNia.DataManagement{
    return this.Get<string>("Name", "item" + LgRuntimeVars.Branch_ObjectCount(BranchName).ToString());
     }
     set {
-   bool tempStart = true;
-   DebugAssert(StartedInstance == tempStart, "You didnt call start first." );
+   DebugAssert(StartedInstance, "You didnt call start first." );
    
    this.Set<string>("Name", value);
    
@@ -501,14 +495,12 @@ namespace EvbeNia.DataManagement{
   }
   
   public string PrintInstanceNode() {
-    bool tempStart = true;
-    DebugAssert(StartedInstance == tempStart, "You must call start before PrintInstanceNode");
+    DebugAssert(StartedInstance, "You must call start before PrintInstanceNode");
     return LgRuntimeVars.Branch_GetJsonNodeByName(BranchName, Name).print();
   }
   
   public string GetValue(string valueToGet) {
-    bool tempStart = true;
-    DebugAssert(StartedInstance == tempStart, "You didnt call start first." );
+    DebugAssert(StartedInstance, "You didnt call start first." );
     
     // Reflection uses public property names of the runtime type, so only public properties such as
     // Name or MyBranch resolve.

@@ -317,9 +317,7 @@ namespace EvbeNia.ExternalIntegration.LandevoResources {
 		}
 
 		private T GetValue<T>(string valueName) {
-			T value = default(T);
-			value = GetValueInObject<T>(valueName, jobjPointer);
-			return value;
+			return GetValueInObject<T>(valueName, jobjPointer);
 		}
 
 		private long GetValueLong(string valueName) {
