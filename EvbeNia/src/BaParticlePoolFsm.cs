@@ -141,7 +141,7 @@ public class BaParticlePoolFsm : LgFsm
             newParticleGameObject.transform.localPosition = Vector3.zero;
         }
 
-        // Starts idle. No update work happens until a ticket is granted.
+        // Starts idle. No update work happens until a ticket is granted or a particle is played.
         SwapState(null);
     }
     
