@@ -38,6 +38,28 @@ public class LandevoTests : GameTest
         string put = GameHarness.Server.Puts.Last();
         Assert.StartsWith("Publisher/App/Tracking/Item/View/Put ", put);
         Assert.Equal(9101, (long)JsonNode.Parse(put.Substring(put.IndexOf(' ') + 1))["ItemViews"][0]["ItemId"]);
+
+        // A create-session call answered with an error leaves the next one free to ask again.
+        FieldInfo sessionId = typeof(LgLANDEVO).GetField("sessionId", BindingFlags.NonPublic | BindingFlags.Static);
+        object opened = sessionId.GetValue(null);
+        string api = Environment.GetEnvironmentVariable("EVBENIA_LANDEVO_API_URL");
+        sessionId.SetValue(null, 0);
+        try
+        {
+            Environment.SetEnvironmentVariable("EVBENIA_LANDEVO_API_URL", api + "Missing/");
+            LgLANDEVO refused = new LgLANDEVO(LgCore.EngineParams.LandevoAppId, LgCore.EngineParams.LandevoPubId);
+            refused.Request_CreateSession();
+            Assert.True(Await(() => refused.isDone));
+            Assert.True(refused.hasError);
+            Environment.SetEnvironmentVariable("EVBENIA_LANDEVO_API_URL", api);
+            Assert.NotEqual(-1, new LgLANDEVO(LgCore.EngineParams.LandevoAppId, LgCore.EngineParams.LandevoPubId).Request_CreateSession());
+            Assert.True(Await(() => LgLANDEVO.InSession()));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("EVBENIA_LANDEVO_API_URL", api);
+            sessionId.SetValue(null, opened);
+        }
     }
 
     [Fact]

@@ -320,8 +320,9 @@ namespace EvbeNia.ExternalIntegration {
 				return -1;
 			}
 			else {
-				// The flag is set and never cleared here, so once the reply sets the session, the
-				// sessionId check above blocks further calls.
+				// FinishedResponse clears the flag when the reply comes, so a call after a failed
+				// reply sends a new request; once the reply sets the session, the sessionId check
+				// above blocks further calls.
 				createSessionInProgress = true;
 				ClearPreviousResponse();
 				
@@ -777,6 +778,8 @@ namespace EvbeNia.ExternalIntegration {
 			if (id == response.ID) {
 				LgWebManager.finishedResponse -= FinishedResponse;
 				this.isDone = true;
+				// Every other call needs a session, so while one is being created this is its reply.
+				createSessionInProgress = false;
 
 				respBody = response.Text;
 				status.Clear();
