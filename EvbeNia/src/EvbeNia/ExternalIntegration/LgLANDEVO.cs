@@ -331,10 +331,10 @@ namespace EvbeNia.ExternalIntegration {
 				postBody.Add("DeviceGenerationInfo", SystemInfo.deviceModel);
 				postBody.Add("iOSVersion", SystemInfo.operatingSystem);
 				
-				// Sends Application.genuine only when the check is available and passes, otherwise
+				// Reports a device that fails the genuine check as jailbroken; without the check,
 				// false.
-				if (Application.genuineCheckAvailable && Application.genuine) {
-					postBody.Add("IsJailBroken", Application.genuine);
+				if (Application.genuineCheckAvailable) {
+					postBody.Add("IsJailBroken", !Application.genuine);
 				}
 				else {
 					postBody.Add("IsJailBroken", false);
